@@ -1,0 +1,11 @@
+namespace FolderMonitor.Engine.Infrastructure.WebService
+{
+    /// <summary>
+    /// Server address plus a description of the server.
+    /// </summary>
+    public class LAServerInfo
+    {
+        public string ServerURL { get; set; }
+        public string ServierDescription { get; set; }
+    }
+}
