@@ -73,7 +73,7 @@ namespace FolderMonitor.Engine.Models {
                 return false;
             }
             // A file needs to pass only one filter. With no filters, nothing matches.
-            List<Filter> filterRepository = FilterRepository.GetFiltersByIds(FileFilters);
+            List<Filter> filterRepository = FilterRepository.GetFiltersByIds(FileFilters).ToList();
             return filterRepository.Any(f => f.Matches(fileName));
         }
 

@@ -77,6 +77,31 @@ namespace FolderMonitor.Annotations
     public sealed class PureAttribute : Attribute
     {
     }
+
+    /// <summary>
+    /// Marks an element that is never null, for static analysis only.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Delegate | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
+    public sealed class NotNullAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// Marks a method that raises the property change notification for its named parameter.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = true)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// Marks a parameter or member that holds a path to a file or folder; the base of the view
+    /// markers below.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public class PathReferenceAttribute : Attribute
+    {
+    }
 }
 
 #region ASP.NET Support

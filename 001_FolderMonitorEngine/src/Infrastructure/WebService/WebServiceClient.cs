@@ -1,13 +1,9 @@
-using FolderMonitor.Engine.Common;
 using FolderMonitor.Engine.Infrastructure.Authentication;
 using FolderMonitor.Engine.Infrastructure.Cfg;
 using FolderMonitor.Engine.Infrastructure.Composition;
 using FolderMonitor.Engine.Infrastructure.Monitoring;
-using FolderMonitor.Engine.Models.Cfg;
 using FolderMonitor.Engine.Models.Messages;
-using FolderMonitor.Engine.Properties;
 using FolderMonitor.Engine.UI;
-using FolderMonitor.Extensions;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -164,7 +160,7 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
                 LAInstanceForm.ShowErrorMessage();
                 // Returning true on OK relies on the dialog having completed a valid login. No
                 // user check is repeated here.
-                if (LAInstanceForm.ShowDialog(serviceUrl, authenticationMethod) == DialogResult.OK)
+                if (LAInstanceForm.ShowDialog(serviceUrl, authenticationMethod) == Engine.UI.DialogResult.OK)
                 {
                     return true;
                 }

@@ -1,0 +1,6 @@
+namespace FolderMonitor.Engine.Models.Messages
+{
+    public class MonitorEngineRestartedMessage
+    {
+    }
+}
