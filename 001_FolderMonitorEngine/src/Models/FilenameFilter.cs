@@ -30,9 +30,6 @@ namespace FolderMonitor.Engine.Models
             IsBuiltIn = isBuiltIn;
         }
 
-        [DataMember]
-        public override string DefinitionText { get; set; }
-
         public override bool Matches(string fileName)
         {
             var name = Path.GetFileName(fileName);

@@ -28,7 +28,8 @@ namespace FolderMonitor.Engine.Models
         /// <summary>
         /// The text the user writes to define the filter.
         /// </summary>
-        public abstract string DefinitionText { get; set; }
+        [DataMember]
+        public string DefinitionText { get; set; }
 
         public abstract bool Matches(string fileName);
 

@@ -5,26 +5,25 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Windows.Threading;
 
 namespace FolderMonitor.Infrastructure
 {
     /// <summary>
     /// Windows implementation of IPlatformServices. Construct it on the UI thread, because the
-    /// dispatcher captured here is the one DispatchOnMainThread uses.
+    /// synchronization context captured here is the one DispatchOnMainThread uses.
     /// </summary>
     public class WindowsPlatformServices : IPlatformServices
     {
         private const string RUN_LOCATION = @"Software\Microsoft\Windows\CurrentVersion\Run";
         private const string KEY_NAME = "FentaVikFolderMonitor.v2";
 
-        private Dispatcher _dispatcher;
+        private WindowsFormsSynchronizationContext _uiContext;
 
         public WindowsPlatformServices()
         {
-            // CurrentDispatcher belongs to the calling thread, so creating this object on a worker
+            // The context belongs to the calling thread, so creating this object on a worker
             // thread would bind dispatching to that thread.
-            _dispatcher = Dispatcher.CurrentDispatcher;
+            _uiContext = new WindowsFormsSynchronizationContext();
             // SystemEvents holds this handler statically, which keeps this instance alive for the
             // life of the process.
             Microsoft.Win32.SystemEvents.PowerModeChanged += OnPowerChange;
@@ -42,9 +41,9 @@ namespace FolderMonitor.Infrastructure
 
         public void DispatchOnMainThread(Action action)
         {
-            // Invoke is synchronous, so the caller blocks until the action finishes on the
-            // dispatcher thread.
-            _dispatcher.Invoke(new Action(() => action()));
+            // Send is synchronous, so the caller blocks until the action finishes on the UI
+            // thread.
+            _uiContext.Send(_ => action(), null);
         }
 
         private void OnPowerChange(object s, PowerModeChangedEventArgs e)

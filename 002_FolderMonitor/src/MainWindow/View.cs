@@ -96,7 +96,7 @@ namespace FolderMonitor.MainWindow
 			else if (payload.IsQuestion)
 			{
 				var result = MessageBox.Show(payload.Text, payload.Caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-				if (result == DialogResult.Yes)
+				if (result == System.Windows.Forms.DialogResult.Yes)
 				{
 					payload.ConfirmationCallback?.Invoke();
 				}
@@ -151,7 +151,7 @@ namespace FolderMonitor.MainWindow
 			var uploadStatus = msg.Content.UploadStatus;
 			switch(uploadStatus)
 			{
-				case UploadStatus.UploadStarting:
+				case UploadStatus.FileStarted:
 					// The label shows only the file name, and the tooltip carries the full path.
 					SetUploadStatusLabel(string.Format(Resources.FileStarted, Path.GetFileName(msg.Content.FileName)), msg.Content.FileName);
 					// Resets the bar so a new file does not start from the previous file's value.
@@ -159,37 +159,37 @@ namespace FolderMonitor.MainWindow
 					ShowFileProgress();
 					break;
 
-				case UploadStatus.UploadCompleted:
+				case UploadStatus.FileFinishedSuccessfully:
 					_model.LastUploadedFileName = msg.Content.FileName;
 					_model.LastUploadTime = DateTime.Now;
 					break;
 
-				case UploadStatus.UploadError:
-                    // Errors accumulate per file. AllFoldersSynced reads the count to pick its
-                    // message, and AllUploadCompleted resets it.
+				case UploadStatus.FileFailed:
+                    // Errors accumulate per file. TaskFinishedSuccessfully reads the count to pick its
+                    // message, and TaskStarted resets it.
                     _model.LastUploadErrorCount += 1;
 					break;
 
-				case UploadStatus.AllUploadCompleted:
+				case UploadStatus.TaskStarted:
 					ClearUploadStatusLabel();
 					this._model.LastUploadErrorCount = 0;
 					break;
 
-				case UploadStatus.AllFoldersSynced:
+				case UploadStatus.TaskFinishedSuccessfully:
 					SetUploadStatusLabel(_model.LastUploadErrorCount > 0 ? Resources.TaskFinishedSuccessfully_Errors : Resources.TaskFinishedSuccessfully);
 					HideFileProgress();
 					break;
 
-				case UploadStatus.SynchronizeCancelled:
+				case UploadStatus.TaskCanceled:
 					ClearUploadStatusLabel();
 					HideFileProgress();
 					break;
 
-				case UploadStatus.SynchronizeFailed:
+				case UploadStatus.TaskFailed:
 					SetUploadStatusLabel(Resources.TaskFailed);
 					HideFileProgress();
 					break;
-				case UploadStatus.SyncCompleted:
+				case UploadStatus.FilesSynchronized:
 					SetUploadStatusLabel(Resources.FilesSynchronized);
 					HideFileProgress();
 					break;

@@ -1,7 +1,7 @@
 using FolderMonitor.Engine.Infrastructure;
 using FolderMonitor.Engine.Infrastructure.Cfg;
 using FolderMonitor.Engine.Infrastructure.Monitoring;
-using FolderMonitor.Engine.Infrastructure.Root;
+using static FolderMonitor.Engine.Infrastructure.Root;
 using FolderMonitor.Engine.Infrastructure.WebService;
 using FolderMonitor.Engine.Models;
 using FolderMonitor.Infrastructure.UI;

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using FolderMonitor.Engine.Infrastructure;
 using FolderMonitor.Engine.Infrastructure.Cfg;
 using FolderMonitor.Engine.Infrastructure.Composition;
-using FolderMonitor.Engine.Infrastructure.Root;
 using FolderMonitor.Engine.Models;
 using FolderMonitor.Engine.Models.Messages;
 using FolderMonitor.Infrastructure.UI;
@@ -19,16 +18,16 @@ namespace FolderMonitor.Features.SyncStatus
 {
     public partial class SyncStatusView : UserControl
     {
-        private static readonly IPlatformServices _platformServices = Container.Resolve<IPlatformServices>();
+        private static readonly IPlatformServices _platformServices = Root.Container.Resolve<IPlatformServices>();
 
         /// <summary>Configuration manager</summary>
-        private readonly IConfigurationManager _configurationManager = Container.Resolve<IConfigurationManager>();
+        private readonly IConfigurationManager _configurationManager = Root.Container.Resolve<IConfigurationManager>();
 
         /// <summary>Upload rules</summary>
         private IEnumerable<UploadRule> Rules => _configurationManager.Configuration.UploadRules;
 
         /// <summary>Messenger hub for communication</summary>
-        private ITinyMessengerHub _messengerHub = Container.Resolve<ITinyMessengerHub>();
+        private ITinyMessengerHub _messengerHub = Root.Container.Resolve<ITinyMessengerHub>();
 
         /// <summary>
         /// Sorts the files list view by file name, sorts files list view by date modified, sorts files list view by file size
@@ -653,7 +652,7 @@ namespace FolderMonitor.Features.SyncStatus
                 // A first sync clears the tree and adds the rule folders before any file, so each
                 // file's folders already exist as nodes. Later batches only add, and TopNode is
                 // restored so the view does not scroll.
-                if (msg.Content.FilesFoundType == Engine.Models.Messages.FilesFoundType.FirstSyncStatus)
+                if (msg.Content.FilesFoundType == Engine.Models.Messages.FilesFoundType.Startup)
                 {
                     FoldersTreeView.Nodes.Clear();
 
@@ -767,12 +766,12 @@ namespace FolderMonitor.Features.SyncStatus
                     // row.
                     switch (msg.Content.UploadStatus)
                     {
-                        case Engine.Models.Messages.UploadStatus.InProgress:
+                        case Engine.Models.Messages.UploadStatus.FileStarted:
                             directoryNode.SyncStatus = SyncStatus.InProgress;
                             RefreshParentNodes(node, DirectorySyncStatus(node));
 
                             break;
-                        case Engine.Models.Messages.UploadStatus.Finished:
+                        case Engine.Models.Messages.UploadStatus.FileFinishedSuccessfully:
                             directoryNode.SyncStatus = SyncStatus.Uploaded;
                             RefreshParentNodes(node, DirectorySyncStatus(node));
 
@@ -781,7 +780,7 @@ namespace FolderMonitor.Features.SyncStatus
                         // On failure, the description becomes the tooltip of the file and of each
                         // ancestor whose status changes. Other statuses leave tooltips as they
                         // were.
-                        case Engine.Models.Messages.UploadStatus.ErrorOccurred:
+                        case Engine.Models.Messages.UploadStatus.FileFailed:
                             directoryNode.SyncStatus = SyncStatus.Failed;
                             directoryNode.StatusImageTooltip = msg.Content.Description;
                             RefreshParentNodes(node, DirectorySyncStatus(node), msg.Content.Description);

@@ -30,7 +30,7 @@ namespace FolderMonitor.Infrastructure.UI
             _taskDialog.Caption = Resource.ErrorDialogTitle;
             _taskDialog.InstructionText = msg.Caption;
             _taskDialog.Text = msg.Text;
-            _taskDialog.StandardButtons = TaskDialogStandardButtons.Ok;
+            _taskDialog.StandardButtons = TaskDialogStandardButtons.Yes | TaskDialogStandardButtons.No;
 
             // The using block disposes the log only after Show returns, so the log stays open
             // while the dialog is up. The path is copied to a field so the click handler can still
@@ -46,7 +46,7 @@ namespace FolderMonitor.Infrastructure.UI
                     // Show, which is all that is needed for the click to fire.
                     commandLink.Click += new EventHandler(commandLink_ViewAllErrors_Click);
                 }
-                return _taskDialog.Show();
+                return _taskDialog.Show() == TaskDialogResult.Yes ? ErrorMessageDialogResult.Yes : ErrorMessageDialogResult.No;
             }
         }
 

@@ -65,7 +65,7 @@ namespace FolderMonitor.Infrastructure.UI
             {
                 // A notebook's own children are requested with the parent id "0", and a folder's
                 // children with its own Id.
-                var nodes = await webServiceClient.GetNodes(NotebookId, IsNotebook ? "0" : Id);
+                var nodes = await webServiceClient.GetNodes(NotebookId, IsNotebook ? "0" : Id, NodeType.Folder);
                 if (nodes != null)
                 {
                     // The placeholder child is removed only when a result arrives. If the result

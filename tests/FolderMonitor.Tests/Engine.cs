@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using FolderMonitor.Engine.Infrastructure;
+using FolderMonitor.Engine.Infrastructure.Cfg;
+using FolderMonitor.Engine.Infrastructure.Composition;
+using FolderMonitor.Engine.Infrastructure.Monitoring;
+using FolderMonitor.Engine.Infrastructure.WebService;
+using FolderMonitor.Engine.Models;
+using FolderMonitor.Engine.Models.Messages;
+using Xunit;
+
+// The engine's container, paths and message hub are static: no two tests may run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FolderMonitor.Tests
+{
+    /// <summary>
+    /// Every test that touches the engine (Root.Container, PathsManager, the hub) or the service
+    /// stand-in is in this collection: [Collection(EngineCollection.Name)] on the class, and a
+    /// ServiceFixture constructor parameter when it needs the service.
+    /// </summary>
+    [CollectionDefinition(Name)]
+    public class EngineCollection : ICollectionFixture<EngineFixture>, ICollectionFixture<ServiceFixture>
+    {
+        public const string Name = "Engine";
+    }
+
+    /// <summary>Sets the engine up before the collection's first test; removes its files after the last.</summary>
+    public sealed class EngineFixture : IDisposable
+    {
+        public EngineFixture() => Engine.Start();
+
+        public void Dispose()
+        {
+            try
+            {
+                Directory.Delete(Engine.Root, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+
+    /// <summary>
+    /// The engine joined as the program joins it, once per test run: settings under a fresh
+    /// XDG_CONFIG_HOME (set before PathsManager reads it), logging as Program.Main prepares it, the
+    /// container as ComponentsRegistry fills it (with TestPlatformServices in place of
+    /// WindowsPlatformServices, which refuses every folder under Mono and dispatches to a UI thread),
+    /// and the parts App takes, which subscribe to the hub.
+    /// </summary>
+    public static class Engine
+    {
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "foldermonitor-tests-" + Guid.NewGuid().ToString("N"));
+
+        static Engine()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Root, "config")).FullName);
+            LoggersConfiguration.Prepare(new[] { "debug" });
+            var container = FolderMonitor.Engine.Infrastructure.Root.Container;
+            // The program's ComponentsRegistry once this project references the program; until then its engine part.
+            var registry = Type.GetType("FolderMonitor.Infrastructure.ComponentsRegistry, FolderMonitor");
+            if (registry != null)
+                registry.GetMethod("Initialize").Invoke(null, new object[] { container });
+            else
+            {
+                CommonRegistry.RegisterBasics(container);
+                container.Register<IWebServiceClient, WebServiceClient>().AsSingleton();
+            }
+            container.Register<IPlatformServices, TestPlatformServices>().AsSingleton();
+            container.Resolve<IMessageLogger>();
+            container.Resolve<IMonitorEngine>();
+            container.Resolve<IUploadQueue>();
+            container.Resolve<IRuleMatcher>();
+        }
+
+        public static void Start() { }
+
+        public static T Resolve<T>(NamedParameterOverloads parameters = null) => FolderMonitor.Engine.Infrastructure.Root.Container.Resolve<T>(parameters);
+        public static ITinyMessengerHub Hub => Resolve<ITinyMessengerHub>();
+        public static Configuration Config => Resolve<IConfigurationManager>().Configuration;
+        public static IWebServiceClient Client => Resolve<IWebServiceClient>();
+        public static IFolderSnapshotManager Snapshots => Resolve<IFolderSnapshotManager>();
+        public static TestPlatformServices Platform => (TestPlatformServices)Resolve<IPlatformServices>();
+
+        /// <summary>Signs the user in as the login dialog does, and waits for the engine's restart.</summary>
+        public static void LogIn(string uid, string serviceUrl) =>
+            Publish(new UserLoggedInMessage(new UserInfo { Uid = uid, FullName = "User " + uid, WebserviceUrl = serviceUrl }));
+
+        public static void LogOut() => Publish(new UserLoggedOutMessage());
+
+        private static void Publish<T>(T message)
+        {
+            var manager = Resolve<IConfigurationManager>();
+            using (var changed = new Watch<ConfigurationChangedMessage>(null, sender => sender == manager))
+            {
+                Hub.Publish(message.ToMessage(typeof(Engine)));
+                changed.Next();
+            }
+        }
+
+        public static string NewFolder() => Directory.CreateDirectory(Path.Combine(Root, "files", Guid.NewGuid().ToString("N"))).FullName;
+
+        public static string Write(string folder, string name, string text = "content")
+        {
+            var path = Path.Combine(Directory.CreateDirectory(folder).FullName, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>A rule for the folder, uploading to Alice's "Instrument Data" notebook (or a folder of it).</summary>
+        public static UploadRule Rule(string folder, string folderId = "20002") => new UploadRule
+        {
+            Description = "Tests", LocalFolder = folder,
+            DestinationLAFolder = new LAFolderInfo { NotebookId = "20002", FolderId = folderId, Path = "Instrument Data" }
+        };
+    }
+
+    /// <summary>Collects the hub's messages of content T that pass the filter, until disposed.</summary>
+    public sealed class Watch<T> : IDisposable where T : class
+    {
+        private readonly BlockingCollection<T> _items = new BlockingCollection<T>();
+        private readonly TinyMessageSubscriptionToken _token;
+
+        public Watch(Func<T, bool> filter = null, Func<object, bool> sender = null)
+        {
+            _token = Engine.Hub.Subscribe<GenericTinyMessage<T>>(m =>
+            {
+                if ((filter == null || filter(m.Content)) && (sender == null || sender(m.Sender)))
+                    _items.Add(m.Content);
+            });
+        }
+
+        public T Next(int seconds = 30) =>
+            _items.TryTake(out var item, TimeSpan.FromSeconds(seconds)) ? item : throw new TimeoutException("No " + typeof(T).Name + " in " + seconds + " s");
+
+        public bool Any(int seconds) => _items.TryTake(out _, TimeSpan.FromSeconds(seconds));
+
+        public void Dispose() => _token.Dispose();
+    }
+}
