@@ -78,6 +78,9 @@ namespace FolderMonitor.MainWindow
 				});
 				var uploadQueueManager = Root.Container.Resolve<IWebServiceClient>();
 				uploadQueueManager.CancelAll();
+				// Mono's NotifyIcon(IContainer) does not join the container, so components.Dispose()
+				// misses it; left to its finalizer it leaves the tray at shutdown and stalls Mono's exit.
+				TrayIcon.Dispose();
 			}
 		}
 
