@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
 using FolderMonitor.Engine.Infrastructure;
 using FolderMonitor.Engine.Infrastructure.Cfg;
 using FolderMonitor.Engine.Infrastructure.Composition;
@@ -56,6 +59,15 @@ namespace FolderMonitor.Tests
 
         static Engine()
         {
+            // No input method: with one, Mono's X11 driver now and then crashed in XFilterEvent here.
+            Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
+            var uiWork = UiWork;
+            new Thread(() =>
+            {
+                foreach (var work in uiWork.GetConsumingEnumerable())
+                    work();
+            }) { IsBackground = true }.Start();
+            OnUiThread(() => new WindowsFormsSynchronizationContext().Dispose());
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Root, "config")).FullName);
             LoggersConfiguration.Prepare(new[] { "debug" });
             var container = FolderMonitor.Engine.Infrastructure.Root.Container;
@@ -76,6 +88,37 @@ namespace FolderMonitor.Tests
         }
 
         public static void Start() { }
+
+        /// <summary>
+        /// The tests' UI thread, as the program's Main thread: Mono's Windows Forms contexts all post
+        /// to the thread that made the first one, which is this one, before any test runs. It runs
+        /// one test's UI at a time and pumps nothing in between, so no two threads read the display
+        /// at once.
+        /// </summary>
+        private static readonly BlockingCollection<Action> UiWork = new BlockingCollection<Action>();
+
+        /// <summary>Runs the test's code on the UI thread and gives back its failure.</summary>
+        public static void OnUiThread(Action test)
+        {
+            Exception error = null;
+            var done = new ManualResetEventSlim();
+            UiWork.Add(() =>
+            {
+                try
+                {
+                    test();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+                done.Set();
+            });
+            if (!done.Wait(TimeSpan.FromSeconds(90)))
+                throw new TimeoutException("The test's UI did not end.");
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
+        }
 
         public static T Resolve<T>(NamedParameterOverloads parameters = null) => FolderMonitor.Engine.Infrastructure.Root.Container.Resolve<T>(parameters);
         public static ITinyMessengerHub Hub => Resolve<ITinyMessengerHub>();
