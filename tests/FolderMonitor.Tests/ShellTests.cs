@@ -120,13 +120,33 @@ namespace FolderMonitor.Tests
             });
         }
 
-        /// <summary>The status the Folders tab shows for a file, from its folder's node.</summary>
-        private static SyncStatus Status(SyncStatusView view, string file)
+        private static T Control<T>(SyncStatusView view, string name) where T : Control => (T)view.Controls.Find(name, true)[0];
+
+        /// <summary>Gives the view an event of its tree or list, as a click does (the view is never shown).</summary>
+        private static void Handle(SyncStatusView view, string handler, EventArgs e) =>
+            view.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { null, e });
+
+        /// <summary>A folder's node in the Folders tab's tree.</summary>
+        private static TreeNode FolderNode(SyncStatusView view, string folder)
         {
             IEnumerable<TreeNode> All(TreeNodeCollection nodes) => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
-            var tree = (TreeView)view.Controls.Find("FoldersTreeView", true)[0];
-            var folder = All(tree.Nodes).Select(n => n.SyncStatusNode()).Single(n => n.Pathname == Path.GetDirectoryName(file));
-            return folder.NodeNamed(Path.GetFileName(file))?.SyncStatus ?? SyncStatus.None;
+            return All(Control<TreeView>(view, "FoldersTreeView").Nodes).Single(n => n.SyncStatusNode().Pathname == folder);
+        }
+
+        /// <summary>The status the Folders tab shows for a file, from its folder's node.</summary>
+        private static SyncStatus Status(SyncStatusView view, string file) =>
+            FolderNode(view, Path.GetDirectoryName(file)).SyncStatusNode().NodeNamed(Path.GetFileName(file))?.SyncStatus ?? SyncStatus.None;
+
+        /// <summary>Makes the rule (PDF files only) the only one and synchronizes, as at the program's start.</summary>
+        private void Synchronize(UploadRule rule)
+        {
+            rule.FileFilters = new List<Guid> { new Guid("f93e825f-669a-4a12-b6c8-0ee60f87e8fa") };
+            Engine.Config.UploadRules = new List<UploadRule> { rule };
+            using (var found = new Watch<FilesFoundMessage>(m => m.FilesFoundType == FilesFoundType.Startup))
+            {
+                Engine.Hub.Publish(new SynchronizeMessage().ToMessage(this));
+                found.Next();
+            }
         }
 
         [Fact]
@@ -139,16 +159,10 @@ namespace FolderMonitor.Tests
                 try
                 {
                     var rule = Engine.Rule(Engine.NewFolder());
-                    rule.FileFilters = new List<Guid> { new Guid("f93e825f-669a-4a12-b6c8-0ee60f87e8fa") };
                     var known = Engine.Write(rule.LocalFolder, "known.pdf");
                     var other = Engine.Write(rule.LocalFolder, "other.txt");
                     Engine.Snapshots.AddFilesToSnapshot(rule, new[] { new FileSnapshot { FileName = known, EntryId = "1", LastModified = new FileInfo(known).LastWriteTimeUtc } });
-                    Engine.Config.UploadRules = new List<UploadRule> { rule };
-                    using (var found = new Watch<FilesFoundMessage>(m => m.FilesFoundType == FilesFoundType.Startup))
-                    {
-                        Engine.Hub.Publish(new SynchronizeMessage().ToMessage(this));
-                        found.Next();
-                    }
+                    Synchronize(rule);
                     Assert.Equal((SyncStatus.Uploaded, SyncStatus.Ignored), (Status(view, known), Status(view, other)));
 
                     using (var created = new Watch<FileCreatedMessage>())
@@ -160,6 +174,41 @@ namespace FolderMonitor.Tests
                         uploaded.Next();
                         Assert.Equal(SyncStatus.Uploaded, Status(view, added));
                     }
+                }
+                finally
+                {
+                    Engine.LogOut();
+                    view.Dispose();
+                }
+            });
+        }
+
+        [Fact]
+        public void The_listed_folder_drops_a_deleted_file_and_sorts_by_the_clicked_column()
+        {
+            Engine.OnUiThread(() =>
+            {
+                Engine.LogIn("10001", _service.Url);
+                var view = new SyncStatusView();
+                try
+                {
+                    var rule = Engine.Rule(Engine.NewFolder());
+                    Engine.Write(rule.LocalFolder, "a.txt", "12345");
+                    Engine.Write(rule.LocalFolder, "b.txt", "1");
+                    var gone = Engine.Write(rule.LocalFolder, "c.txt");
+                    Synchronize(rule);
+                    var list = Control<ListView>(view, "FilesListView");
+                    string[] Names() => list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    Handle(view, "FoldersTreeView_AfterSelect", new TreeViewEventArgs(FolderNode(view, rule.LocalFolder)));
+                    Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, Names());
+
+                    using (var deleted = new Watch<FileDeletedMessage>())
+                    {
+                        File.Delete(gone);
+                        deleted.Next();
+                    }
+                    Handle(view, "FileListView_ColumnClick", new ColumnClickEventArgs(2));
+                    Assert.Equal(new[] { "b.txt", "a.txt" }, Names());
                 }
                 finally
                 {
