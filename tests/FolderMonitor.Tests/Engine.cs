@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -140,6 +141,26 @@ namespace FolderMonitor.Tests
             {
                 Hub.Publish(message.ToMessage(typeof(Engine)));
                 changed.Next();
+            }
+        }
+
+        /// <summary>
+        /// Makes the rule the only one and restarts the engine as the Synchronize button does. Outside
+        /// the caller's context: xunit's would count the watcher's folder poller (a BackgroundWorker)
+        /// as an operation of the test and wait for it after the test, before its Dispose stops it.
+        /// </summary>
+        public static void Synchronize(UploadRule rule)
+        {
+            Engine.Config.UploadRules = new List<UploadRule> { rule };
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                Engine.Hub.Publish(new SynchronizeMessage().ToMessage(typeof(Engine)));
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
             }
         }
 

@@ -103,11 +103,10 @@ namespace FolderMonitor.Tests
         public void MonitorEngine_uploads_a_file_created_in_a_watched_folder_after_it_settles_and_stops_without_a_user()
         {
             var rule = Engine.Rule(Engine.NewFolder());
-            Engine.Config.UploadRules = new List<UploadRule> { rule };
             using (var found = new Watch<FilesFoundMessage>(m => m.FilesFoundType == FilesFoundType.Runtime))
             using (var uploaded = new Watch<FileUploadStatusMessage>(m => m.UploadStatus == UploadStatus.FileFinishedSuccessfully))
             {
-                Engine.Hub.Publish(new SynchronizeMessage().ToMessage(this));
+                Engine.Synchronize(rule);
                 var clock = Stopwatch.StartNew();
                 var file = Engine.Write(rule.LocalFolder, "watched.txt");
                 Assert.Equal(new[] { file }, found.Next().FileNames);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using FolderMonitor.Engine.Infrastructure.Composition;
@@ -30,26 +29,6 @@ namespace FolderMonitor.Tests
         }
 
         public void Dispose() => Engine.LogOut();
-
-        /// <summary>
-        /// Makes the rule the only one and restarts the engine as the Synchronize button does. Outside
-        /// xunit's context: it would count the watcher's folder poller (a BackgroundWorker) as an
-        /// operation of the test and wait for it before Dispose stops it.
-        /// </summary>
-        private static void Synchronize(UploadRule rule)
-        {
-            Engine.Config.UploadRules = new List<UploadRule> { rule };
-            var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(null);
-            try
-            {
-                Engine.Hub.Publish(new SynchronizeMessage().ToMessage(typeof(ProgramFlowTests)));
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(context);
-            }
-        }
 
         private static void Known(UploadRule rule, string file, string entryId) =>
             Engine.Snapshots.AddFilesToSnapshot(rule, new[] { new FileSnapshot { FileName = file, EntryId = entryId, LastModified = new FileInfo(file).LastWriteTimeUtc } });
@@ -89,7 +68,7 @@ namespace FolderMonitor.Tests
             var file = Engine.Write(rule.LocalFolder, "changed.txt", "first");
             var entryId = Task.Run(() => Engine.Client.SendFile(new UploadFileInfo(file, null, rule))).Result.EntryId;
             Known(rule, file, entryId);
-            Synchronize(rule);
+            Engine.Synchronize(rule);
             using (var uploaded = new Watch<FileUploadStatusMessage>(m => m.FileName == file && m.UploadStatus == UploadStatus.FileFinishedSuccessfully))
             {
                 File.WriteAllText(file, "second");
@@ -120,7 +99,7 @@ namespace FolderMonitor.Tests
             using (var found = new Watch<FilesFoundMessage>(m => m.FilesFoundType == FilesFoundType.Startup))
             using (var upload = new Watch<FilesNeedUploadingMessage>())
             {
-                Synchronize(rule);
+                Engine.Synchronize(rule);
                 Assert.Equal(new[] { big }, found.Next().FileNames);
                 Assert.Null(listed);
                 Assert.False(upload.Any(0));
@@ -138,7 +117,7 @@ namespace FolderMonitor.Tests
             using (var found = new Watch<FilesFoundMessage>(m => m.FilesFoundType == FilesFoundType.Offline))
             using (var uploaded = new Watch<FileUploadStatusMessage>(m => m.UploadStatus == UploadStatus.FileFinishedSuccessfully))
             {
-                Synchronize(rule);
+                Engine.Synchronize(rule);
                 Assert.True(status.Next().IsAccessible);
                 Directory.Move(rule.LocalFolder, away);
                 Assert.False(status.Next().IsAccessible);

@@ -138,47 +138,52 @@ namespace FolderMonitor.Tests
             FolderNode(view, Path.GetDirectoryName(file)).SyncStatusNode().NodeNamed(Path.GetFileName(file))?.SyncStatus ?? SyncStatus.None;
 
         /// <summary>Makes the rule (PDF files only) the only one and synchronizes, as at the program's start.</summary>
-        private void Synchronize(UploadRule rule)
+        private static void Synchronize(UploadRule rule)
         {
             rule.FileFilters = new List<Guid> { new Guid("f93e825f-669a-4a12-b6c8-0ee60f87e8fa") };
-            Engine.Config.UploadRules = new List<UploadRule> { rule };
             using (var found = new Watch<FilesFoundMessage>(m => m.FilesFoundType == FilesFoundType.Startup))
             {
-                Engine.Hub.Publish(new SynchronizeMessage().ToMessage(this));
+                Engine.Synchronize(rule);
                 found.Next();
             }
         }
 
+        /// <summary>Runs the test on the UI thread with Alice signed in and a Folders tab, which the engine's messages update.</summary>
+        private void OnFoldersTab(Action<SyncStatusView> test) => Engine.OnUiThread(() =>
+        {
+            Engine.LogIn("10001", _service.Url);
+            var view = new SyncStatusView();
+            try
+            {
+                test(view);
+            }
+            finally
+            {
+                Engine.LogOut();
+                view.Dispose();
+            }
+        });
+
         [Fact]
         public void The_Folders_tab_shows_the_rule_folders_files_with_their_status_as_they_are_created_and_uploaded()
         {
-            Engine.OnUiThread(() =>
+            OnFoldersTab(view =>
             {
-                Engine.LogIn("10001", _service.Url);
-                var view = new SyncStatusView();
-                try
-                {
-                    var rule = Engine.Rule(Engine.NewFolder());
-                    var known = Engine.Write(rule.LocalFolder, "known.pdf");
-                    var other = Engine.Write(rule.LocalFolder, "other.txt");
-                    Engine.Snapshots.AddFilesToSnapshot(rule, new[] { new FileSnapshot { FileName = known, EntryId = "1", LastModified = new FileInfo(known).LastWriteTimeUtc } });
-                    Synchronize(rule);
-                    Assert.Equal((SyncStatus.Uploaded, SyncStatus.Ignored), (Status(view, known), Status(view, other)));
+                var rule = Engine.Rule(Engine.NewFolder());
+                var known = Engine.Write(rule.LocalFolder, "known.pdf");
+                var other = Engine.Write(rule.LocalFolder, "other.txt");
+                Engine.Snapshots.AddFilesToSnapshot(rule, new[] { new FileSnapshot { FileName = known, EntryId = "1", LastModified = new FileInfo(known).LastWriteTimeUtc } });
+                Synchronize(rule);
+                Assert.Equal((SyncStatus.Uploaded, SyncStatus.Ignored), (Status(view, known), Status(view, other)));
 
-                    using (var created = new Watch<FileCreatedMessage>())
-                    using (var uploaded = new Watch<FileUploadStatusMessage>(m => m.UploadStatus == UploadStatus.FileFinishedSuccessfully))
-                    {
-                        var added = Engine.Write(rule.LocalFolder, "added.pdf");
-                        created.Next();
-                        Assert.Equal(SyncStatus.Pending, Status(view, added));
-                        uploaded.Next();
-                        Assert.Equal(SyncStatus.Uploaded, Status(view, added));
-                    }
-                }
-                finally
+                using (var created = new Watch<FileCreatedMessage>())
+                using (var uploaded = new Watch<FileUploadStatusMessage>(m => m.UploadStatus == UploadStatus.FileFinishedSuccessfully))
                 {
-                    Engine.LogOut();
-                    view.Dispose();
+                    var added = Engine.Write(rule.LocalFolder, "added.pdf");
+                    created.Next();
+                    Assert.Equal(SyncStatus.Pending, Status(view, added));
+                    uploaded.Next();
+                    Assert.Equal(SyncStatus.Uploaded, Status(view, added));
                 }
             });
         }
@@ -186,35 +191,25 @@ namespace FolderMonitor.Tests
         [Fact]
         public void The_listed_folder_drops_a_deleted_file_and_sorts_by_the_clicked_column()
         {
-            Engine.OnUiThread(() =>
+            OnFoldersTab(view =>
             {
-                Engine.LogIn("10001", _service.Url);
-                var view = new SyncStatusView();
-                try
-                {
-                    var rule = Engine.Rule(Engine.NewFolder());
-                    Engine.Write(rule.LocalFolder, "a.txt", "12345");
-                    Engine.Write(rule.LocalFolder, "b.txt", "1");
-                    var gone = Engine.Write(rule.LocalFolder, "c.txt");
-                    Synchronize(rule);
-                    var list = Control<ListView>(view, "FilesListView");
-                    string[] Names() => list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
-                    Handle(view, "FoldersTreeView_AfterSelect", new TreeViewEventArgs(FolderNode(view, rule.LocalFolder)));
-                    Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, Names());
+                var rule = Engine.Rule(Engine.NewFolder());
+                Engine.Write(rule.LocalFolder, "a.txt", "12345");
+                Engine.Write(rule.LocalFolder, "b.txt", "1");
+                var gone = Engine.Write(rule.LocalFolder, "c.txt");
+                Synchronize(rule);
+                var list = Control<ListView>(view, "FilesListView");
+                string[] Names() => list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                Handle(view, "FoldersTreeView_AfterSelect", new TreeViewEventArgs(FolderNode(view, rule.LocalFolder)));
+                Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, Names());
 
-                    using (var deleted = new Watch<FileDeletedMessage>())
-                    {
-                        File.Delete(gone);
-                        deleted.Next();
-                    }
-                    Handle(view, "FileListView_ColumnClick", new ColumnClickEventArgs(2));
-                    Assert.Equal(new[] { "b.txt", "a.txt" }, Names());
-                }
-                finally
+                using (var deleted = new Watch<FileDeletedMessage>())
                 {
-                    Engine.LogOut();
-                    view.Dispose();
+                    File.Delete(gone);
+                    deleted.Next();
                 }
+                Handle(view, "FileListView_ColumnClick", new ColumnClickEventArgs(2));
+                Assert.Equal(new[] { "b.txt", "a.txt" }, Names());
             });
         }
     }
