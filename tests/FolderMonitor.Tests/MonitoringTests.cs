@@ -78,25 +78,49 @@ namespace FolderMonitor.Tests
             }
         }
 
+        /// <summary>
+        /// Publishes the files for upload and gives back the rule's counters and status after each
+        /// change, until the task has ended and the rule monitors again.
+        /// </summary>
+        private static string[] Upload(UploadRule rule, UploadStatus end, params string[] files)
+        {
+            var states = new ConcurrentQueue<string>();
+            using (var monitoring = new Watch<RuleStatusChangedMessage>(m =>
+            {
+                states.Enqueue($"{m.Rule.FilesCount}/{m.Rule.Progress} {m.Rule.Status}");
+                return m.Rule.Status == RuleStatus.Monitoring;
+            }))
+            using (var done = new Watch<FileUploadStatusMessage>(m => m.UploadStatus == end))
+            {
+                Engine.Hub.Publish(new FilesNeedUploadingMessage(files.Select(f => new UploadFileInfo(f, null, rule)).ToList()).ToMessage(typeof(MonitoringTests)));
+                done.Next();
+                monitoring.Next();
+            }
+            return states.ToArray();
+        }
+
         [Fact]
         public void UploadQueue_skips_duplicates_counts_the_rules_files_and_records_the_uploads()
         {
             var rule = Engine.Rule(Engine.NewFolder());
             var a = Engine.Write(rule.LocalFolder, "queued-a.txt");
             var b = Engine.Write(rule.LocalFolder, "queued-b.txt");
-            var states = new ConcurrentQueue<string>();
-            using (Engine.Hub.Subscribe<GenericTinyMessage<RuleStatusChangedMessage>>(
-                m => states.Enqueue($"{m.Content.Rule.FilesCount}/{m.Content.Rule.Progress} {m.Content.Rule.Status}")))
-            using (var done = new Watch<FileUploadStatusMessage>(m => m.UploadStatus == UploadStatus.TaskFinishedSuccessfully))
-            {
-                Engine.Hub.Publish(new FilesNeedUploadingMessage(new[] { a, a, b }.Select(f => new UploadFileInfo(f, null, rule)).ToList()).ToMessage(this));
-                done.Next();
-            }
-            Assert.Equal(new[] { "1/0 Syncing", "2/0 Syncing", "2/1 Syncing", "0/0 Monitoring" }, states);
+            var gone = Path.Combine(rule.LocalFolder, "deleted-before-its-turn.txt");
+            Assert.Equal(new[] { "1/0 Syncing", "2/0 Syncing", "3/0 Syncing", "3/1 Syncing", "3/2 Syncing", "0/0 Monitoring" },
+                Upload(rule, UploadStatus.TaskFinishedSuccessfully, a, a, b, gone));
             Assert.Single(_service.State()["notebooks"].SelectMany(n => n["entries"]).Select(e => (string)e["fileName"]), "queued-a.txt");
             var (entryId, needsUploading) = Info(rule, b);
             Assert.Equal("queued-b.txt", (string)_service.Entry(entryId)["fileName"]);
             Assert.False(needsUploading);
+        }
+
+        [Fact]
+        public void UploadQueue_returns_the_rule_to_monitoring_when_the_service_cannot_be_reached()
+        {
+            var rule = Engine.Rule(Engine.NewFolder());
+            var file = Engine.Write(rule.LocalFolder, "unsent.txt");
+            Engine.LogIn("10001", "http://127.0.0.1:1");
+            Assert.Equal(new[] { "1/0 Syncing", "0/0 Monitoring" }, Upload(rule, UploadStatus.TaskFailed, file));
         }
 
         [Fact]

@@ -101,7 +101,7 @@ namespace FolderMonitor.Engine.Infrastructure.Cfg
 		///     (<see cref="PathsManager.SettingsFileName" />).
 		/// </summary>
 		/// <exception cref="System.ApplicationException">Unable to read config file. Exiting...</exception>
-		private void LoadConfiguration()
+		private void LoadConfiguration(bool retry = true)
 		{
 			try
 			{
@@ -135,12 +135,13 @@ namespace FolderMonitor.Engine.Infrastructure.Cfg
 			}
 			catch (Exception ex)
 			{
-				// On a read failure the file is deleted and loading starts again, which writes a
-				// fresh file from the in-memory settings.
+				// On a read failure the file is deleted and loading starts again once, which writes
+				// a fresh file from the in-memory settings.
 				try
 				{
 					File.Delete(PathsManager.SettingsFileName);
-					LoadConfiguration();
+					if (!retry) throw;
+					LoadConfiguration(false);
 				}
 				catch
 				{

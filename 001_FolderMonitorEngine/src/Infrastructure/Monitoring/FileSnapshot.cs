@@ -59,29 +59,23 @@ namespace FolderMonitor.Engine.Infrastructure.Monitoring
 
         private Dictionary<string, FileSnapshot> GetCachedSnapshot(UploadRule rule)
         {
-            // Checked a second time under the lock so only one thread loads a rule from disk.
-            if (!_cache.ContainsKey(rule))
+            // Checked and read under the lock that ClearCache takes, so only one thread loads a
+            // rule from disk and no read races a clear.
+            lock (this)
             {
-                lock (this)
+                if (!_cache.ContainsKey(rule))
                 {
-                    if (!_cache.ContainsKey(rule))
-                    {
-                        Logger.Debug("Cache miss, reading from disk");
-                        // Keys are the full file names exactly as stored.
-                        var snapshots = GetCurrentSnapshot(rule).ToDictionary(s => s.FileName);
-                        _cache.Add(rule, snapshots);
-                    }
-                    else
-                    {
-                        Logger.Debug("Cache hit, reading from memory");
-                    }
+                    Logger.Debug("Cache miss, reading from disk");
+                    // Keys are the full file names exactly as stored.
+                    var snapshots = GetCurrentSnapshot(rule).ToDictionary(s => s.FileName);
+                    _cache.Add(rule, snapshots);
                 }
+                else
+                {
+                    Logger.Debug("Cache hit, reading from memory");
+                }
+                return _cache[rule];
             }
-            else
-            {
-                Logger.Debug("Cache hit, reading from memory");
-            }
-            return _cache[rule];
         }
 
         private static IEnumerable<FileSnapshot> GetCurrentSnapshot(UploadRule rule)

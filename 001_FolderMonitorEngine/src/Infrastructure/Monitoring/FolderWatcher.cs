@@ -131,6 +131,10 @@ namespace FolderMonitor.Engine.Infrastructure.Monitoring
 					_watcher.Dispose();
 					_watcher = null;
 				}
+				// A pending failsafe belonged to the watcher just dropped: a new watcher starts
+				// with the normal handlers and its own scan.
+				_failsafeTimer?.Dispose();
+				_failsafeTimer = null;
 			}
 		}
 
@@ -503,6 +507,11 @@ namespace FolderMonitor.Engine.Infrastructure.Monitoring
 				{
 					break;
 				}
+				// A read-only file never opens for writing; it is read for the upload as it is.
+				catch (UnauthorizedAccessException)
+				{
+					break;
+				}
 				catch
 				{
 					Thread.Sleep(TimeSpan.FromMilliseconds(300));
@@ -553,6 +562,7 @@ namespace FolderMonitor.Engine.Infrastructure.Monitoring
 			Logger.Debug("Monitoring of folder {0} has been stopped.", _folder);
 
 			DestroyWatcher();
+			_processEventsTimer.Dispose();
 			_folderAvailabilitySniffer.CancelAsync();
 		}
 

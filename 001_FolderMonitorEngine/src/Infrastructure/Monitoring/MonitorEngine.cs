@@ -56,18 +56,16 @@ namespace FolderMonitor.Engine.Infrastructure.Monitoring
             sb.AppendLine();
             var errors = msg.Content.Errors;
 
-            // Because of the break, only the first error is listed even when the header counts
-            // several files.
             foreach (var i in errors)
             {
                 sb.AppendLine("Rule: " + i.Rule.Description);
                 sb.AppendLine("File: " + i.FileName);
-                sb.AppendLine("Error: " + i.ErrorMessage.TrimEnd());
-                break;
+                // Files still queued when a batch failed were not tried and carry no message.
+                sb.AppendLine("Error: " + i.ErrorMessage?.TrimEnd());
             }
 
             // The callback runs only if the user accepts the notification, and it marks every
-            // failed file as ignored, not just the one listed.
+            // listed file as ignored.
             var showNotificationMessage = new ShowNotificationMessage("Errors while uploading", sb.ToString(), msg.Content, true, () =>
             {
                 // Snapshots are kept per rule, so the errors are grouped by rule before being

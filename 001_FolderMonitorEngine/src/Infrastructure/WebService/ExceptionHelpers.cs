@@ -80,7 +80,8 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
             if (webEx != null)
             {
 
-                // Computed before the status switch, but none of the branches below return it.
+                // Computed before the status switch; a protocol error with no status of its own
+                // returns it.
                 string serverMessage = GetServerErrorMessage(webEx);
 
                 switch (webEx.Status)
@@ -94,8 +95,8 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
                     case WebExceptionStatus.UnknownError:
                         return Resource.ConnectionError;
 
-                    // Protocol errors without a recognised HTTP status fall through to the later
-                    // checks and end with the default message.
+                    // Protocol errors without a recognised HTTP status give the server's
+                    // description, or fall through to the later checks and the default message.
                     case WebExceptionStatus.ProtocolError:
                         if (webEx.Response is HttpWebResponse)
                         {
@@ -113,6 +114,8 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
                             }
                         }
 
+                        if (serverMessage != null)
+                            return serverMessage;
                         break;
                 }
             }

@@ -160,15 +160,13 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
                 while (Count > 0)
                 {
                     uploadFile = Dequeue();
-                    // Files deleted since they were queued are dropped without advancing Progress,
-                    // so that rule's FilesCount never matches.
-                    if (File.Exists(uploadFile.FileName) == false)
+                    // Files deleted since they were queued are not uploaded, but still advance
+                    // Progress, so that rule's FilesCount is matched.
+                    if (File.Exists(uploadFile.FileName))
                     {
-                        continue;
+                        _currentlyUploadedFile = uploadFile.FileName;
+                        await UploadQueuedFile(uploadFile, uploadErrors);
                     }
-
-                    _currentlyUploadedFile = uploadFile.FileName;
-                    await UploadQueuedFile(uploadFile, uploadErrors);
                     uploadFile.Rule.Progress++;
                     // When every counted file is done, counters reset to 0 and the rule returns to
                     // monitoring. Example: FilesCount 3 and Progress reaching 3 gives 0/0.
@@ -225,7 +223,17 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
             {
                 _currentlyUploadedFile = null;
                 // The queue is cleared on every outcome, so files left after a failure are
-                // reported but not retried in this run.
+                // reported but not retried in this run. The rules of the files not done drop them
+                // from their counters and return to monitoring.
+                foreach (var rule in this.Select(f => f.Rule).Append(uploadFile?.Rule).Distinct())
+                {
+                    if (rule != null && rule.FilesCount != rule.Progress)
+                    {
+                        rule.FilesCount = rule.Progress = 0;
+                        rule.Status = RuleStatus.Monitoring;
+                        _messengerHub.Publish(new RuleStatusChangedMessage(rule).ToMessage(this));
+                    }
+                }
                 Clear();
             }
 

@@ -720,9 +720,8 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
                 _currentFilename = contentStream.Name;
 
 
-                // Disposing the StreamContent also disposes the FileStream passed in. Because
-                // MakeServiceCall may retry a POST with the same stream, a retried upload can hit
-                // a stream that is already closed or already read to the end.
+                // Disposing the StreamContent also disposes the FileStream passed in, so
+                // MakeServiceCall gives a retried POST a new stream on the same file.
                 using (var bytesContent = new StreamContent(contentStream))
                 {
                     bytesContent.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
@@ -741,11 +740,13 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
                 // GET requests get their own 100-second limit, because the client timeout is
                 // infinite. POST uploads have no time limit and stop only through
                 // CancelPendingRequests.
-                var cancellationTokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(100));
-                var httpResponse = await HttpClient.GetAsync(address, cancellationTokenSource.Token);
-                ExceptionHelpers.EnsureSuccessStatusCode(httpResponse);
+                using (var cancellationTokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(100)))
+                {
+                    var httpResponse = await HttpClient.GetAsync(address, cancellationTokenSource.Token);
+                    ExceptionHelpers.EnsureSuccessStatusCode(httpResponse);
 
-                response = new Response { ResponseText = await httpResponse.Content.ReadAsStringAsync() };
+                    response = new Response { ResponseText = await httpResponse.Content.ReadAsStringAsync() };
+                }
             }
 
             return response;
@@ -825,7 +826,7 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
             {
                 try
                 {
-                    return await _MakeServiceCall(method, address, contentStream);
+                    return await _MakeServiceCall(method, address, retries == 0 || contentStream == null ? contentStream : new FileStream(contentStream.Name, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
                 }
                 catch (Exception e) when (IsRetryException(e))
                 {
