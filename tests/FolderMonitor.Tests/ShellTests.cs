@@ -189,6 +189,29 @@ namespace FolderMonitor.Tests
         }
 
         [Fact]
+        public void A_folder_keeps_showing_a_failure_below_it_when_a_file_beside_it_uploads()
+        {
+            OnFoldersTab(view =>
+            {
+                var rule = Engine.Rule(Engine.NewFolder());
+                rule.SubfolderHandling = SubfolderHandling.Combine;
+                var failing = Directory.CreateDirectory(Path.Combine(rule.LocalFolder, "failing")).FullName;
+                var fine = Directory.CreateDirectory(Path.Combine(rule.LocalFolder, "fine")).FullName;
+                Engine.Write(rule.LocalFolder, "other.txt");
+                Synchronize(rule);
+                using (var status = new Watch<FileUploadStatusMessage>(m => m.UploadStatus == UploadStatus.FileFailed || m.UploadStatus == UploadStatus.FileFinishedSuccessfully))
+                {
+                    File.WriteAllBytes(Path.Combine(failing, "too-big.pdf"), new byte[ServiceFixture.MaxUploadBytes + 1]);
+                    Assert.Equal(UploadStatus.FileFailed, status.Next().UploadStatus);
+                    Engine.Write(fine, "small.pdf");
+                    Assert.Equal(UploadStatus.FileFinishedSuccessfully, status.Next().UploadStatus);
+                }
+                Assert.Equal((SyncStatus.Failed, SyncStatus.Uploaded, SyncStatus.Failed),
+                    (FolderNode(view, failing).SyncStatusNode().SyncStatus, FolderNode(view, fine).SyncStatusNode().SyncStatus, FolderNode(view, rule.LocalFolder).SyncStatusNode().SyncStatus));
+            });
+        }
+
+        [Fact]
         public void The_listed_folder_drops_a_deleted_file_and_sorts_by_the_clicked_column()
         {
             OnFoldersTab(view =>
@@ -210,6 +233,20 @@ namespace FolderMonitor.Tests
                 }
                 Handle(view, "FileListView_ColumnClick", new ColumnClickEventArgs(2));
                 Assert.Equal(new[] { "b.txt", "a.txt" }, Names());
+
+                // A file deleted while another folder is listed is gone when its folder is listed again.
+                Handle(view, "FoldersTreeView_AfterSelect", new TreeViewEventArgs(FolderNode(view, Path.GetDirectoryName(rule.LocalFolder))));
+                using (var deleted = new Watch<FileDeletedMessage>())
+                {
+                    File.Delete(Path.Combine(rule.LocalFolder, "a.txt"));
+                    deleted.Next();
+                }
+                Handle(view, "FoldersTreeView_AfterSelect", new TreeViewEventArgs(FolderNode(view, rule.LocalFolder)));
+                Assert.Equal(new[] { "b.txt" }, Names());
+
+                // Signing out empties the list with the tree.
+                Engine.LogOut();
+                Assert.Equal((0, null), (list.Items.Count, list.Tag));
             });
         }
     }

@@ -62,7 +62,7 @@ namespace FolderMonitor.Infrastructure
 
         public bool GetAutoStartStatus()
         {
-            RegistryKey runLocation = Registry.CurrentUser.OpenSubKey(RUN_LOCATION);
+            using RegistryKey runLocation = Registry.CurrentUser.OpenSubKey(RUN_LOCATION);
             if (runLocation == null)
             {
                 return false;
@@ -79,7 +79,7 @@ namespace FolderMonitor.Infrastructure
 
         public void EnableAutoStart()
         {
-            RegistryKey runKey = Registry.CurrentUser.CreateSubKey(RUN_LOCATION);
+            using RegistryKey runKey = Registry.CurrentUser.CreateSubKey(RUN_LOCATION);
             // This uses the executing assembly, while the status check uses the entry assembly;
             // the two agree only when this code runs from the entry executable.
             string exePath = Assembly.GetExecutingAssembly().Location;
@@ -88,7 +88,7 @@ namespace FolderMonitor.Infrastructure
 
         public void DisableAutoStart()
         {
-            RegistryKey runKey = Registry.CurrentUser.CreateSubKey(RUN_LOCATION);
+            using RegistryKey runKey = Registry.CurrentUser.CreateSubKey(RUN_LOCATION);
             // DeleteValue throws when the value is absent, so its presence is checked first.
             if (runKey != null && runKey.GetValue(KEY_NAME, null) != null)
             {

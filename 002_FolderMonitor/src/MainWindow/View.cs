@@ -127,8 +127,8 @@ namespace FolderMonitor.MainWindow
 				UploadProgressBar.Style = ProgressBarStyle.Continuous;
                 UploadProgressBar.Maximum = 1000;
                 // Progress is shown in thousandths. For example, 250 of 1000 bytes gives 0.25, and
-                // the bar is set to 250 of 1000.
-                double val = ((double) msg.Content.BytesTransferred / (double) msg.Content.TotalBytes);
+                // the bar is set to 250 of 1000. An empty file counts as fully sent.
+                double val = msg.Content.TotalBytes == 0 ? 1 : ((double) msg.Content.BytesTransferred / (double) msg.Content.TotalBytes);
                 UploadProgressBar.Value = (int)(val * 1000);
 			}
 			else
@@ -463,7 +463,8 @@ namespace FolderMonitor.MainWindow
 			FormHelpers.ScaleColumnHeader(Destination, factor);
 			FormHelpers.ScaleColumnHeader(MaxEntriesPerPage, factor);
 			// The scale is relative to 96 DPI. For example, 192 DPI gives 2.0.
-			var dpiScale = CreateGraphics().DpiX / 96f;
+			using var graphics = CreateGraphics();
+			var dpiScale = graphics.DpiX / 96f;
 
 			FormHelpers.ScaleToolStrip(Toolbar, dpiScale);
 			FormHelpers.ScaleToolStrip(Status, dpiScale);

@@ -12,7 +12,8 @@ namespace FolderMonitor.Features.SyncStatus
         public FileDisplayInfo(SyncStatusNode syncStatusNode)
         {
             var fileInfo = syncStatusNode.FileInfo;
-            if (!fileInfo.Exists)
+            // FileInfo.Exists is false for any directory, which gets its placeholders below.
+            if (!fileInfo.Exists && !syncStatusNode.IsDirectory)
             {
                 return;    
             }

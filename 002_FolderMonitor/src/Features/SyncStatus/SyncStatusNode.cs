@@ -93,9 +93,12 @@ namespace FolderMonitor.Features.SyncStatus
                 System.Drawing.Image MakeOverlayImage(System.Drawing.Image i, System.Drawing.Image m)
                 {
                     var fileBitmap = new Bitmap(i);
-                    var graphics = Graphics.FromImage(fileBitmap);
-                    graphics.DrawImage(m, new Point(0, 0));
-                    graphics.Save();
+                    using (var graphics = Graphics.FromImage(fileBitmap))
+                    {
+                        graphics.DrawImage(m, new Point(0, 0));
+                        graphics.Save();
+                    }
+                    i.Dispose();
                     return fileBitmap;
                 }
 
@@ -164,7 +167,7 @@ namespace FolderMonitor.Features.SyncStatus
             parent += Path.DirectorySeparatorChar;
             sub += Path.DirectorySeparatorChar;
 
-            if (Equals(parent, sub))
+            if (string.Equals(parent, sub, System.StringComparison.CurrentCultureIgnoreCase))
             {
                 return false;
             }

@@ -306,7 +306,7 @@ namespace FolderMonitor.Features.SyncStatus
             sub = sub + System.IO.Path.DirectorySeparatorChar;
 
             // Self-closed check.
-            if (string.Equals(parent, sub)) return false;
+            if (string.Equals(parent, sub, StringComparison.CurrentCultureIgnoreCase)) return false;
 
             // Both of them are now both terminated with directory separators, so
             // a StartsWith test is enough to see if it's a subdirectory.
@@ -361,8 +361,8 @@ namespace FolderMonitor.Features.SyncStatus
         /// </summary>
         private void RefreshParentNodes(TreeNode parentNode, SyncStatus syncStatus, string statusImageTooltip = null)
         {
-            // parentNode must be non-null on entry. Each changed ancestor takes the given status
-            // as is, and its other children are not consulted.
+            // parentNode must be non-null on entry. It takes the given status as is; each changed
+            // ancestor above it takes the status of all its children.
             do
             {
                 // Propagation stops at any folder that has an upload rule folder strictly below
@@ -393,6 +393,8 @@ namespace FolderMonitor.Features.SyncStatus
                 RefreshDisplayedNode(syncStatusNode);
 
                 parentNode = parentNode.Parent;
+                if (parentNode != null)
+                    syncStatus = DirectorySyncStatus(parentNode);
             }
             while (parentNode != null);
         }
@@ -540,30 +542,30 @@ namespace FolderMonitor.Features.SyncStatus
         /// </summary>
         private void RemoveFile(string pathname)
         {
+            // The row is removed only while the file's folder is listed. The leaf entry and the
+            // folder cleanup below go either way.
+            var fileName = System.IO.Path.GetFileName(pathname);
+
             // refresh the list view (since it's the "visible"/displayed node), if the current directory is the parent directory
             if (IsDisplayedDirectory(pathname))
             {
-                // The row and the leaf entry are removed only while the file's folder is listed.
-                // The folder cleanup below runs either way.
-                var fileName = System.IO.Path.GetFileName(pathname);
-
                 // remove from the list view
                 var item = ListViewItemForName(fileName);
 
                 if (item != null)
                     FilesListView.Items.Remove(item);
+            }
 
-                // remove from the tree view
-                var node = TreeNodeForPath(System.IO.Path.GetDirectoryName(pathname));
+            // remove from the tree view
+            var node = TreeNodeForPath(System.IO.Path.GetDirectoryName(pathname));
 
-                if (node != null)
-                {
-                    var tag = node.SyncStatusNode();
-                    var directoryNode = tag.NodeNamed(fileName);
+            if (node != null)
+            {
+                var tag = node.SyncStatusNode();
+                var directoryNode = tag.NodeNamed(fileName);
 
-                    if (directoryNode != null)
-                        tag.LeafNodes.Remove(directoryNode);
-                }
+                if (directoryNode != null)
+                    tag.LeafNodes.Remove(directoryNode);
             }
 
             // removes the no longer existing folders
@@ -590,10 +592,11 @@ namespace FolderMonitor.Features.SyncStatus
                 parentName = System.IO.Path.GetDirectoryName(parentName);
             }
 
-            // The surviving folder's status is recomputed from what remains and pushed upward.
-            // This expects that folder to have a tree node.
+            // The surviving folder's status is recomputed from what remains and pushed upward,
+            // when that folder has a tree node (a drive root has none).
             var parentNode = TreeNodeForPath(parentName);
-            RefreshParentNodes(parentNode, DirectorySyncStatus(parentNode));
+            if (parentNode != null)
+                RefreshParentNodes(parentNode, DirectorySyncStatus(parentNode));
         }
 
         /// <summary>
@@ -636,6 +639,8 @@ namespace FolderMonitor.Features.SyncStatus
             try
             {
                 FoldersTreeView.Nodes.Clear();
+                FilesListView.Items.Clear();
+                FilesListView.Tag = null;
             }
             catch (Exception ex)
             {
@@ -841,7 +846,7 @@ namespace FolderMonitor.Features.SyncStatus
                 // Explorer's /select switch opens the containing folder with the item highlighted,
                 // so a folder path shows its parent with that folder selected. The quotes keep a
                 // path with spaces as one argument, and failures are reported, not thrown.
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = "explorer.exe", Arguments = "/select, \"" + pathname + "\"" });
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = "explorer.exe", Arguments = "/select, \"" + pathname + "\"" })?.Dispose();
             }
             catch (Exception ex)
             {

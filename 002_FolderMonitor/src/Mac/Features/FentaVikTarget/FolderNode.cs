@@ -101,6 +101,10 @@ namespace FolderMonitor.Mac.Features.FentaVikTarget
 			if (_isContentLoaded)
 				return;
 
+			// Set before the request and even after a failure, so a second expand during the load
+			// does not load again and a failed load is not retried; the node then stays empty.
+			_isContentLoaded = true;
+
 			try
 			{
 				// Clearing removes the dummy child before the real folders are added.
@@ -120,9 +124,6 @@ namespace FolderMonitor.Mac.Features.FentaVikTarget
 			{
                 ExceptionDlg.ReportException(exception);
 			}
-
-			// Set even after a failure, so a failed load is not retried and the node stays empty.
-			_isContentLoaded = true;
 		}
 
 		public void AddNode (FolderNode node)

@@ -43,9 +43,10 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
 
 	        // setup file filter grid view
 	        _fileListController = new FileFiltersListController(FiltersList, OnFilterSelected, OnFiltersChecked);
-	        // The list controller's constructor calls LoadFilters, which clears CheckedFilters, so
-	        // the preselection has to be added after construction.
+	        // The list controller's constructor creates CheckedFilters and reports it empty, so the
+	        // preselection is added after construction and then reported.
 	        _fileListController.CheckedFilters.AddRange(_preselected);
+	        OnFiltersChecked(_fileListController.CheckedFilters);
 
 	        FiltersList.ReloadData ();
 
@@ -109,8 +110,7 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
 		        return;
 		    
 		    _configurationManager.Configuration.CustomFilters.Add(receiver.Filter);
-		    // LoadFilters clears every checked filter, so all checkmarks in the list are lost
-		    // after an add.
+		    // LoadFilters keeps the checked filters, so the checkmarks in the list survive an add.
 		    _fileListController.LoadFilters();
 
             // notify all other objects about the configuration changed.

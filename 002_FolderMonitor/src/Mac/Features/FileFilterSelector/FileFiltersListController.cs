@@ -48,13 +48,12 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
         
 
         /// <summary>
-        /// Rebuilds the rows from the repository and always clears the checked set. The callback
-        /// then reports the empty set.
+        /// Rebuilds the rows from the repository and keeps the checked set. The callback then
+        /// reports it.
         /// </summary>
         public void LoadFilters()
         {
             AllFilters.Clear();
-            CheckedFilters.Clear();
 
             AllFilters.AddRange(FilterRepository.GetAllFilters ());
             _filtersList.ReloadData();

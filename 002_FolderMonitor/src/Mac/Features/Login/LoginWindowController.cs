@@ -70,6 +70,7 @@ namespace FolderMonitor.Mac.Features.Login
                 // Any failure here, including a null list, is reported through the login exception
                 // dialog and leaves the combo box as it was.
                 serverInfoList = await Engine.Infrastructure.Root.Container.Resolve<IWebServiceClient>().GetServerInfoList();
+                var serviceUrl = serverComboBox.StringValue;
                 serverComboBox.RemoveAll();
 
                 foreach (LAServerInfo info in serverInfoList)
@@ -81,7 +82,7 @@ namespace FolderMonitor.Mac.Features.Login
                 // Caps the drop-down at 10 visible rows; with an empty list this is 0.
                 serverComboBox.VisibleItems = Math.Min(10, serverInfoList.Count);
                 // Restores the typed or preset URL, which RemoveAll and Add may have replaced.
-                serverComboBox.StringValue = _serviceUrl;
+                serverComboBox.StringValue = serviceUrl;
             }
             #pragma warning disable 168
             catch(Exception exc)

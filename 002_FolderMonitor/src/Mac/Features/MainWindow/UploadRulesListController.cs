@@ -76,11 +76,11 @@ namespace FolderMonitor.Mac.Features.MainWindow
                         Rules.Sort((x, y) => -1 * x.DestinationLAFolder.Path.CompareTo(y.DestinationLAFolder.Path));
                     break;
                 case "MaxEntries":
-                    // Text comparison, so "10" sorts before "9".
+                    // Numeric comparison, so 9 sorts before 10.
                     if (ascending)
-                        Rules.Sort((x, y) => Delegate.GetMaxEntriesText(x).CompareTo(Delegate.GetMaxEntriesText(y)));
+                        Rules.Sort((x, y) => x.PageMaxEntries.CompareTo(y.PageMaxEntries));
                     else
-                        Rules.Sort((x, y) => -1 * Delegate.GetMaxEntriesText(x).CompareTo(Delegate.GetMaxEntriesText(y)));
+                        Rules.Sort((x, y) => -1 * x.PageMaxEntries.CompareTo(y.PageMaxEntries));
                     break;
             }
         }

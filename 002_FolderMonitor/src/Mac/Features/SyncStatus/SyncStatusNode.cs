@@ -86,10 +86,10 @@ namespace FolderMonitor.Mac.Features.SyncStatus
 		public NSMutableArray<SyncStatusNode> ChildNodes { get; private set; }
 
 		/// <summary>
-		/// Used for binding -- returns whether or not the node has a child collection.
+		/// Used for binding -- returns true for a file, which has no child collection.
 		/// </summary>
 		[Export("isLeaf")]
-		public bool IsLeaf { get { return ChildNodes != null; } }
+		public bool IsLeaf { get { return ChildNodes == null; } }
 
 		/// <summary>
 		/// Gets the native file/directory icon.
@@ -315,8 +315,8 @@ namespace FolderMonitor.Mac.Features.SyncStatus
 			// excludes a folder from being its own subdirectory.
 			parent += Path.DirectorySeparatorChar;
 			sub += Path.DirectorySeparatorChar;
-			// The prefix test ignores case and uses the current culture.
-			return !String.Equals(parent, sub) && sub.StartsWith(parent, StringComparison.CurrentCultureIgnoreCase);
+			// Both tests ignore case and use the current culture.
+			return !String.Equals(parent, sub, StringComparison.CurrentCultureIgnoreCase) && sub.StartsWith(parent, StringComparison.CurrentCultureIgnoreCase);
 		} // method IsSubdirectory
 
 		/// <summary>

@@ -91,7 +91,7 @@ namespace FolderMonitor.Mac.Features.SyncStatus
 			sub += Path.DirectorySeparatorChar.ToString ();
 
 			// They can't be the same
-			if (Equals (parent, sub)) {
+			if (String.Equals (parent, sub, StringComparison.CurrentCultureIgnoreCase)) {
 				return false;
 			}
 
@@ -276,8 +276,8 @@ namespace FolderMonitor.Mac.Features.SyncStatus
 				var node = TreeNodeForName (nodes, folderName);
 				if (node == null) {
 					if (parentNode == null) {
-						// A new root item goes at the end of the top level: index path [0, count].
-						var parentIndexPath = NSIndexPath.FromIndex (0).IndexPathByAddingIndex ((nuint)nodes.Length);
+						// A new root item goes at the end of the top level: index path [count].
+						var parentIndexPath = NSIndexPath.FromIndex ((nuint)nodes.Length);
 
 						treeController.InsertObject (new SyncStatusNode (null, folderName, i == folderCount - 1 ? isDirectory : true), parentIndexPath);
 
