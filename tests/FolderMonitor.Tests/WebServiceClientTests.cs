@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using FolderMonitor.Engine;
 using FolderMonitor.Engine.Infrastructure.Cfg;
@@ -100,6 +102,65 @@ namespace FolderMonitor.Tests
             var again = (await Send(rule, file, added)).EntryId;
             Assert.NotEqual(added, again);
             Assert.Equal("second", File.ReadAllText((string)_service.Entry(again)["storedPath"]));
+        }
+
+        /// <summary>A gateway before the service: answers the first upload with 504 Gateway Timeout and passes every other request on.</summary>
+        private sealed class TimingOutGateway : IDisposable
+        {
+            private readonly HttpListener _listener = new HttpListener();
+            private readonly HttpClient _http = new HttpClient();
+            public string Url { get; }
+
+            public TimingOutGateway(string service)
+            {
+                var free = new TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                Url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+                free.Stop();
+                _listener.Prefixes.Add(Url + "/");
+                _listener.Start();
+                Task.Run(async () =>
+                {
+                    var timedOut = false;
+                    while (_listener.IsListening)
+                    {
+                        var context = await _listener.GetContextAsync();
+                        var body = new MemoryStream();
+                        context.Request.InputStream.CopyTo(body);
+                        if (context.Request.HttpMethod == "POST" && !timedOut)
+                        {
+                            timedOut = true;
+                            context.Response.StatusCode = (int)HttpStatusCode.GatewayTimeout;
+                        }
+                        else
+                        {
+                            var request = new HttpRequestMessage(new HttpMethod(context.Request.HttpMethod), service + context.Request.RawUrl);
+                            if (context.Request.HttpMethod == "POST")
+                                request.Content = new ByteArrayContent(body.ToArray());
+                            var response = await _http.SendAsync(request);
+                            context.Response.StatusCode = (int)response.StatusCode;
+                            var answer = await response.Content.ReadAsByteArrayAsync();
+                            context.Response.OutputStream.Write(answer, 0, answer.Length);
+                        }
+                        context.Response.Close();
+                    }
+                });
+            }
+
+            public void Dispose() => _listener.Close();
+        }
+
+        [Fact]
+        public async Task An_upload_answered_with_a_gateway_timeout_is_sent_again()
+        {
+            var rule = Engine.Rule(Engine.NewFolder());
+            var file = Engine.Write(rule.LocalFolder, "resent.txt", "resent");
+            using (var gateway = new TimingOutGateway(_service.Url))
+            {
+                Engine.LogIn("10001", gateway.Url);
+                var entryId = (await Send(rule, file)).EntryId;
+                Assert.Equal("resent", File.ReadAllText((string)_service.Entry(entryId)["storedPath"]));
+            }
         }
 
         [Fact]
