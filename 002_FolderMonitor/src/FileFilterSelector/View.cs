@@ -122,7 +122,8 @@ namespace FolderMonitor.FileFilterSelector
 
 			FormHelpers.ScaleColumnHeader(FilterNameColumn, factor);
 			FormHelpers.ScaleColumnHeader(PatternsColumn, factor);
-			FormHelpers.ScaleToolStrip(Toolbar, CreateGraphics().DpiX / 96f);
+			using var graphics = CreateGraphics();
+			FormHelpers.ScaleToolStrip(Toolbar, graphics.DpiX / 96f);
 		}
 	}
 }
