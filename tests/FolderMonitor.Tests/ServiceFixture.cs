@@ -41,16 +41,23 @@ namespace FolderMonitor.Tests
         public string Url { get; }
         public string Storage { get; } = Path.Combine(Engine.Root, "service-files");
 
+        /// <summary>http://127.0.0.1: and a port nothing listens on now.</summary>
+        public static string FreeLoopbackUrl()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return url;
+        }
+
         public ServiceFixture()
         {
             var dll = Path.Combine(Dir, "bin", "Release", "net10.0", "NotebookService.dll");
             if (!File.Exists(dll))
                 throw new InvalidOperationException(dll + " is missing: build it first with `dotnet build stubs/NotebookService -c Release`");
             AppDomain.CurrentDomain.ProcessExit += (s, e) => Dispose();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            Url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            Url = FreeLoopbackUrl();
             var output = new StringBuilder();
             var service = Start(dll, Url, Storage, output);
 

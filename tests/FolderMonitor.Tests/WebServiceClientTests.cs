@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using FolderMonitor.Engine;
 using FolderMonitor.Engine.Infrastructure.Cfg;
@@ -113,10 +112,7 @@ namespace FolderMonitor.Tests
 
             public TimingOutGateway(string service)
             {
-                var free = new TcpListener(IPAddress.Loopback, 0);
-                free.Start();
-                Url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
-                free.Stop();
+                Url = ServiceFixture.FreeLoopbackUrl();
                 _listener.Prefixes.Add(Url + "/");
                 _listener.Start();
                 Task.Run(async () =>
