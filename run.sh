@@ -6,10 +6,10 @@
 # Without a desktop display: xvfb-run -a ./run.sh
 set -e
 root="$(cd "$(dirname "$0")" && pwd)"
-exe="$root/002_FolderMonitor/bin/Debug/net48/FolderMonitor.exe"
+exe="$root/FolderMonitor/bin/Debug/net48/FolderMonitor.exe"
 
-if [ ! -f "$exe" ] || [ -n "$(find "$root"/00*/src "$root"/00*/*.csproj "$root"/stubs/{TinyIoC,WebView2,WindowsAPICodePack,win32} -newer "$exe" -print -quit)" ]; then
-    dotnet build "$root/002_FolderMonitor/FolderMonitor.csproj"
+if [ ! -f "$exe" ] || [ -n "$(find "$root"/FolderMonitor{,.Engine}/src "$root"/FolderMonitor{,.Engine}/*.csproj "$root"/stubs/{TinyIoC,WebView2,WindowsAPICodePack,win32} -newer "$exe" -print -quit)" ]; then
+    dotnet build "$root/FolderMonitor/FolderMonitor.csproj"
 fi
 
 export PATH="$root/stubs/bin:$PATH"
