@@ -191,7 +191,7 @@ namespace FolderMonitor.Tests
         public async Task GetServerInfoList_reads_the_server_list_from_the_portal_host_name()
         {
             var server = (await Client.GetServerInfoList()).Single();
-            Assert.Equal(("https://records-portal.example", "FentaVik (local stand-in)"), (server.ServerURL, server.ServierDescription));
+            Assert.Equal(("https://records-portal.example", "FentaVik (local stand-in)"), (server.ServerURL, server.ServerDescription));
         }
 
         [Fact]

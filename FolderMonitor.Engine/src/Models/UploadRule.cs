@@ -73,8 +73,7 @@ namespace FolderMonitor.Engine.Models {
                 return false;
             }
             // A file needs to pass only one filter. With no filters, nothing matches.
-            List<Filter> filterRepository = FilterRepository.GetFiltersByIds(FileFilters).ToList();
-            return filterRepository.Any(f => f.Matches(fileName));
+            return FilterRepository.GetFiltersByIds(FileFilters).Any(f => f.Matches(fileName));
         }
 
         public UploadRule Clone() {

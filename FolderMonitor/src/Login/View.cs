@@ -51,7 +51,7 @@ namespace FolderMonitor.Login
 			try
 			{
 				await _model.LoadServerList();
-				ServiceUrl.Items.AddRange(_model.Servers.Select(s => string.Format("{0} ({1})", s.ServerURL, s.ServierDescription)).ToArray<object>());
+				ServiceUrl.Items.AddRange(_model.Servers.Select(s => string.Format("{0} ({1})", s.ServerURL, s.ServerDescription)).ToArray<object>());
 			}
 			catch (Exception exc)
 			{

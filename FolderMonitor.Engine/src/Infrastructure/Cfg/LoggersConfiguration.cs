@@ -14,7 +14,7 @@ namespace FolderMonitor.Engine.Infrastructure.Cfg
         /// </summary>
         public static void Prepare(string[] arguments)
         {
-            var consoleMode = arguments?.Length > 0 && arguments[0].ToLower() == "debug";
+            var debugMode = arguments?.Length > 0 && arguments[0].ToLower() == "debug";
             var config = new LoggingConfiguration();
 
             var logfile = new FileTarget();
@@ -23,7 +23,7 @@ namespace FolderMonitor.Engine.Infrastructure.Cfg
             logfile.Layout = @"${longdate} | ${level:uppercase=true} | ${logger} | ${message}${onexception:inner=${newline}${exception:format=tostring}${newline}}";
             // 5242880 bytes = 5 * 1024 * 1024, so the log is archived once it passes 5 MB.
             logfile.ArchiveAboveSize = 5242880;
-            var rule1 = new LoggingRule(@"*", consoleMode ? LogLevel.Trace : LogLevel.Info, logfile);
+            var rule1 = new LoggingRule(@"*", debugMode ? LogLevel.Trace : LogLevel.Info, logfile);
             config.LoggingRules.Add(rule1);
             LogManager.Configuration = config;
         }

@@ -65,8 +65,7 @@ namespace FolderMonitor.Engine.Infrastructure.Cfg
                     Directory.CreateDirectory(logs);
                 }
 
-                logs = Path.Combine(logs, "FolderMonitor.log");
-                return logs;
+                return Path.Combine(logs, "FolderMonitor.log");
             }
         }
 
@@ -93,8 +92,8 @@ namespace FolderMonitor.Engine.Infrastructure.Cfg
             var directories = Directory.GetDirectories(DataDirectoryRoot, "*", SearchOption.TopDirectoryOnly);
             foreach (var oldDirectory in directories)
             {
-                var newUserId = Extensions.MD5(userId);
-                if (oldDirectory == Path.Combine(DataDirectoryRoot, newUserId))
+                var oldSubfolder = Extensions.MD5(userId);
+                if (oldDirectory == Path.Combine(DataDirectoryRoot, oldSubfolder))
                 {
                     Directory.Move(oldDirectory, UserDirectoryRoot);
                 }

@@ -103,19 +103,19 @@ namespace FolderMonitor.Engine.Infrastructure.Monitoring
             Logger.Debug("Figuring out the configuration of folder watchers.");
             // Several rules can share one local folder. Each folder gets one watcher, which
             // includes subdirectories if any of its rules needs them.
-            Dictionary<string, bool> dictionary = new Dictionary<string, bool>();
+            Dictionary<string, bool> watchedFolders = new Dictionary<string, bool>();
             foreach (var rule in config.UploadRules.Where(r => r.IsEnabled))
             {
-                var fileMover = FolderStrategy.Create(rule);
-                if (dictionary.ContainsKey(rule.LocalFolder))
+                var folderStrategy = FolderStrategy.Create(rule);
+                if (watchedFolders.ContainsKey(rule.LocalFolder))
                 {
                     // The OR keeps subdirectory watching on once a single rule asks for it,
                     // whatever order the rules come in.
-                    dictionary[rule.LocalFolder] |= fileMover.ShouldWatcherIncludeSubdirectories;
+                    watchedFolders[rule.LocalFolder] |= folderStrategy.ShouldWatcherIncludeSubdirectories;
                 }
                 else
                 {
-                    dictionary.Add(rule.LocalFolder, fileMover.ShouldWatcherIncludeSubdirectories);
+                    watchedFolders.Add(rule.LocalFolder, folderStrategy.ShouldWatcherIncludeSubdirectories);
                 }
             }
             // The files each watcher reports at start are collected into one Startup batch, so the
@@ -125,7 +125,7 @@ namespace FolderMonitor.Engine.Infrastructure.Monitoring
             // The cache is cleared before the watchers start, so the files found at start are
             // compared against fresh snapshot data.
             _folderSnapshotManager.ClearCache();
-            foreach (var pair in dictionary)
+            foreach (var pair in watchedFolders)
             {
                 var folderWatcher = Root.Container.Resolve<FolderWatcher>(new NamedParameterOverloads
                 {

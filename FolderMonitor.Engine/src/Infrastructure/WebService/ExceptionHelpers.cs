@@ -24,8 +24,8 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
 
             try
             {
-                using (var sessionResponse = (e.Response as HttpWebResponse).GetResponseStream())
-                using (var sr = new System.IO.StreamReader(sessionResponse))
+                using (var responseStream = (e.Response as HttpWebResponse).GetResponseStream())
+                using (var sr = new System.IO.StreamReader(responseStream))
                 {
                     // Any parse failure or missing element throws here and falls through to the
                     // null return below.

@@ -33,7 +33,7 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
         /// <summary>
         /// The EntryId of the file info decides between updating an entry and creating a new one.
         /// </summary>
-        Task<UploadResult> SendFile(UploadFileInfo fileName);
+        Task<UploadResult> SendFile(UploadFileInfo uploadInfo);
         Task<List<LANotebook>> GetNotebooks();
         Task<List<LANode>> GetNodes(string notebookId, string parentId, NodeType type);
         Task<string> CreateNode(NodeType type, string notebookId, string parentFolderId, string name);

@@ -6,6 +6,6 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
     public class LAServerInfo
     {
         public string ServerURL { get; set; }
-        public string ServierDescription { get; set; }
+        public string ServerDescription { get; set; }
     }
 }

@@ -37,7 +37,7 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
             _snapshotManager = snapshotManager;
             _client = webServiceClient;
 
-            messengerHub.Subscribe<GenericTinyMessage<FilesNeedUploadingMessage>>(OnFilesFound);
+            messengerHub.Subscribe<GenericTinyMessage<FilesNeedUploadingMessage>>(OnFilesNeedUploading);
             messengerHub.Subscribe<GenericTinyMessage<UserLoggedInMessage>>(OnUserLoggedIn);
             messengerHub.Subscribe<GenericTinyMessage<UserLoggedOutMessage>>(OnUserLoggedOut);
         }
@@ -57,7 +57,7 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
         /// Runs on the main thread. A file is skipped if it is uploading now or already queued, so
         /// the rule's FilesCount is incremented once per distinct pending file.
         /// </summary>
-        private void OnFilesFound(GenericTinyMessage<FilesNeedUploadingMessage> msg)
+        private void OnFilesNeedUploading(GenericTinyMessage<FilesNeedUploadingMessage> msg)
         {
             _platformServices.DispatchOnMainThread(() =>
             {

@@ -227,15 +227,15 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
             // The login link uses the same two-minute expiry on the server clock as
             // ConstructAddress. Here the signed text is the access key, the redirect URI and the
             // expiry, not the method name.
-            long lt_epoch_time = GetLocalEpochTime() - _localEpochDifference + 120000;
-            parameters.Add(new ServiceParameter(AUTH_EXPIRES_PARAMETER, lt_epoch_time.ToString()));
+            long expiryEpochTime = GetLocalEpochTime() - _localEpochDifference + 120000;
+            parameters.Add(new ServiceParameter(AUTH_EXPIRES_PARAMETER, expiryEpochTime.ToString()));
             parameters.Add(new ServiceParameter(REDIRECT_URI_PARAMETER, REDIRECT_URI_VALUE));
 
             // compute the signature and encode it within the parameter list.
             string signature = ComputeSignature(
                 _platformServices.SERVICE_ACCESS_KEY +
                 REDIRECT_URI_VALUE +
-                lt_epoch_time.ToString()
+                expiryEpochTime.ToString()
                 );
             parameters.Add(new ServiceParameter(AUTH_SIG_PARAMETER, signature));
 
@@ -544,10 +544,8 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
             }
             catch (ExceptionHelpers.HttpProtocolException httpEx) when (IsNonFatalError(httpEx))
             {
-                var x = ExceptionHelpers.TranslateException(httpEx);
-
                 //return non fatal error and try again later
-                return new UploadResult { ErrorMessage = x };
+                return new UploadResult { ErrorMessage = ExceptionHelpers.TranslateException(httpEx) };
             }
             catch (TaskCanceledException) when (CancelReason == CancelReason.CancelOne)
             {
@@ -676,12 +674,12 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
                 // The expiry is the server's clock plus two minutes: local time minus the measured
                 // local-minus-server offset, plus 120000 ms. Example: local 1000000, offset 5000
                 // gives server time 995000 and expires 1115000.
-                long ltEpochTime = GetLocalEpochTime() - _localEpochDifference + 120000;
-                parameters.Add(new ServiceParameter(AUTH_EXPIRES_PARAMETER, ltEpochTime.ToString()));
+                long expiryEpochTime = GetLocalEpochTime() - _localEpochDifference + 120000;
+                parameters.Add(new ServiceParameter(AUTH_EXPIRES_PARAMETER, expiryEpochTime.ToString()));
                 // The signed text is the access key, the method name and the expiry, joined with
                 // no separators. The key and the method name are read from the URL as given, so
                 // the server must join them the same way.
-                string signature = ComputeSignature(_platformServices.SERVICE_ACCESS_KEY + apiMethod + ltEpochTime);
+                string signature = ComputeSignature(_platformServices.SERVICE_ACCESS_KEY + apiMethod + expiryEpochTime);
                 parameters.Add(new ServiceParameter(AUTH_SIG_PARAMETER, signature));
             }
 
@@ -691,9 +689,9 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
             return address.ToString();
         }
 
-        private string ComputeSignature(string signature)
+        private string ComputeSignature(string message)
         {
-            byte[] messageBytes = Encoding.ASCII.GetBytes(signature);
+            byte[] messageBytes = Encoding.ASCII.GetBytes(message);
             // The HMAC key is the ASCII bytes of the access password. Non-ASCII characters in the
             // key or the message become '?', so both sides must agree on that.
             HMACSHA512 hmac = new HMACSHA512(Encoding.ASCII.GetBytes(_platformServices.SERVICE_ACCESS_PASSWORD));
@@ -754,7 +752,7 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
 
         private bool IsAuthenticationException(Exception e)
         {
-            bool IsRetryStatusCode(HttpStatusCode statusCode)
+            bool IsAuthenticationStatusCode(HttpStatusCode statusCode)
             {
                 return statusCode == HttpStatusCode.Unauthorized;
             }
@@ -762,7 +760,7 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
             var exn = e as ExceptionHelpers.HttpProtocolException;
             if (exn != null)
             {
-                return IsRetryStatusCode(exn.StatusCode);
+                return IsAuthenticationStatusCode(exn.StatusCode);
             }
 
             WebException webException = ExceptionHelpers.InnerWebException(e);
@@ -771,7 +769,7 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
                 HttpWebResponse response = webException.Response as HttpWebResponse;
                 if (response != null)
                 {
-                    return IsRetryStatusCode(response.StatusCode);
+                    return IsAuthenticationStatusCode(response.StatusCode);
                 }
             }
             return false;
@@ -884,7 +882,7 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
             // regions whose URL equals the production server are kept.
             if (doc.Root.Element("regions").Elements("region").Elements("no-region").Count() > 0)
             {
-                retList.Add(new LAServerInfo { ServerURL = serverListURL, ServierDescription = "FentaVik Gov" });
+                retList.Add(new LAServerInfo { ServerURL = serverListURL, ServerDescription = "FentaVik Gov" });
             }
             else
             {
@@ -894,7 +892,7 @@ namespace FolderMonitor.Engine.Infrastructure.WebService
                     {
                         retList.Add(new LAServerInfo {
                             ServerURL = region.Element("url").Value,
-                            ServierDescription = region.Element("description").Value});
+                            ServerDescription = region.Element("description").Value});
                     }
                 }
             }

@@ -75,7 +75,7 @@ namespace FolderMonitor.Mac.Features.Login
 
                 foreach (LAServerInfo info in serverInfoList)
                 {
-                    string infoString = string.Format("{0} ({1})", info.ServerURL, info.ServierDescription);
+                    string infoString = string.Format("{0} ({1})", info.ServerURL, info.ServerDescription);
                     serverComboBox.Add(new NSString(infoString));
                 }
 
