@@ -142,9 +142,9 @@ namespace FolderMonitor.Mac.Features.FentaVikTarget
 			get
 			{
 				// The root contributes nothing. For example, root > Lab > Data gives "Lab\Data".
-				var root = this.Parent == null ? "" : this.Parent.FullPath + @"\";
+				var parentPath = this.Parent == null ? "" : this.Parent.FullPath + @"\";
 				var myself = this.Parent == null ? "" : this.Text;
-				return root + myself;
+				return parentPath + myself;
 			}
 		}
 	}

@@ -22,7 +22,7 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
 	{
 	    private IConfigurationManager _configurationManager;
 	    private ITinyMessengerHub _messengerHub;
-	    private FileFiltersListController _fileListController;
+	    private FileFiltersListController _filtersListController;
 	    private IEnumerable<Filter> _preselected;
 
 
@@ -42,11 +42,11 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
 	        base.AwakeFromNib();
 
 	        // setup file filter grid view
-	        _fileListController = new FileFiltersListController(FiltersList, OnFilterSelected, OnFiltersChecked);
+	        _filtersListController = new FileFiltersListController(FiltersList, OnFilterSelected, OnFiltersChecked);
 	        // The list controller's constructor creates CheckedFilters and reports it empty, so the
 	        // preselection is added after construction and then reported.
-	        _fileListController.CheckedFilters.AddRange(_preselected);
-	        OnFiltersChecked(_fileListController.CheckedFilters);
+	        _filtersListController.CheckedFilters.AddRange(_preselected);
+	        OnFiltersChecked(_filtersListController.CheckedFilters);
 
 	        FiltersList.ReloadData ();
 
@@ -57,7 +57,7 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
         /// <summary>
         /// Returns only the ids. Callers store references to filters, not copies of them.
         /// </summary>
-        public IEnumerable<Guid> CheckedFilters => _fileListController.CheckedFilters.Select(f => f.Id);
+        public IEnumerable<Guid> CheckedFilters => _filtersListController.CheckedFilters.Select(f => f.Id);
 
 	
 	    /// <summary>
@@ -66,7 +66,7 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
 	    /// </summary>
 	    private void OnFilterSelected()
 	    {
-	        DeleteFilterButton.Active = EditFilterButton.Active = _fileListController.SelectedFilter != null && !_fileListController.SelectedFilter.IsBuiltIn;
+	        DeleteFilterButton.Active = EditFilterButton.Active = _filtersListController.SelectedFilter != null && !_filtersListController.SelectedFilter.IsBuiltIn;
 	    }
 
 	    /// <summary>
@@ -101,17 +101,17 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
 		[Action ("AddFilterClick:")]
 		private void AddFilterClick (NSObject sender) {
             // The editor gets a fresh, empty filter to fill in.
-            var receiver = Root.Container.Resolve<FileFilterEditorWindowController> (new NamedParameterOverloads { { "filter", new FilenameFilter ()} });
-			var result = Window.RunModal (receiver.Window);
+            var editor = Root.Container.Resolve<FileFilterEditorWindowController> (new NamedParameterOverloads { { "filter", new FilenameFilter ()} });
+			var result = Window.RunModal (editor.Window);
 
 		    // The editor ends with Stop only when confirmed. Any other response leaves the
 		    // configuration untouched.
 		    if (result != (int) NSModalResponse.Stop)
 		        return;
 		    
-		    _configurationManager.Configuration.CustomFilters.Add(receiver.Filter);
+		    _configurationManager.Configuration.CustomFilters.Add(editor.Filter);
 		    // LoadFilters keeps the checked filters, so the checkmarks in the list survive an add.
-		    _fileListController.LoadFilters();
+		    _filtersListController.LoadFilters();
 
             // notify all other objects about the configuration changed.
             _messengerHub.Publish(new ConfigurationChangedMessage(false).ToMessage(this));
@@ -125,7 +125,7 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
 		
 		[Action ("DeleteFilterClick:")]
 		private void DeleteFilterClick (NSObject sender) {
-            var filter = _fileListController.SelectedFilter;
+            var filter = _filtersListController.SelectedFilter;
 		    // A filter referenced by an upload rule cannot be removed, because the rule would
 		    // point to a missing filter.
 		    if(FilterRepository.IsFilterInUse(filter.Id))
@@ -140,13 +140,13 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
 
 		    // The filter is dropped from the checked set as well, so CheckedFilters never returns
 		    // the id of a deleted filter.
-		    if (_fileListController.CheckedFilters.Contains(filter))
+		    if (_filtersListController.CheckedFilters.Contains(filter))
 		    {
-		        _fileListController.CheckedFilters.Remove(filter);
+		        _filtersListController.CheckedFilters.Remove(filter);
 		    }
 
             _configurationManager.Configuration.CustomFilters.Remove(filter);
-		    _fileListController.LoadFilters();
+		    _filtersListController.LoadFilters();
 
             // notify all other objects about the configuration changed.
             _messengerHub.Publish(new ConfigurationChangedMessage(false).ToMessage(this));
@@ -157,7 +157,7 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
 		    // Passed in the change message. It is true only when upload rules use the filter and
 		    // so are affected by the edit.
 		    var viewAffected = false;
-		    if (FilterRepository.IsFilterInUse(_fileListController.SelectedFilter.Id))
+		    if (FilterRepository.IsFilterInUse(_filtersListController.SelectedFilter.Id))
 		    {
 		        viewAffected = true;
 		        var confirm = MessageBox.Show("This filter is in use by at least one upload rule. " +
@@ -169,14 +169,14 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
             } 
              // The editor works on a copy, so cancelling leaves the selected filter unchanged. The
              // copy's values are written back only on Stop.
-             var receiver = Root.Container.Resolve<FileFilterEditorWindowController>(new NamedParameterOverloads { { "filter", new FilenameFilter { Name = _fileListController.SelectedFilter.Name,DefinitionText = _fileListController.SelectedFilter.DefinitionText }  }});
-            var result = Window.RunModal (receiver.Window);
+             var editor = Root.Container.Resolve<FileFilterEditorWindowController>(new NamedParameterOverloads { { "filter", new FilenameFilter { Name = _filtersListController.SelectedFilter.Name,DefinitionText = _filtersListController.SelectedFilter.DefinitionText }  }});
+            var result = Window.RunModal (editor.Window);
 
 		    if (result != (int) NSModalResponse.Stop) return;
-		    _fileListController.SelectedFilter.Name = receiver.Filter.Name;
-		    _fileListController.SelectedFilter.DefinitionText = receiver.Filter.DefinitionText;
+		    _filtersListController.SelectedFilter.Name = editor.Filter.Name;
+		    _filtersListController.SelectedFilter.DefinitionText = editor.Filter.DefinitionText;
 
-		    _fileListController.LoadFilters();
+		    _filtersListController.LoadFilters();
 
 		    // notify all other objects about the configuration changed.
 		    _messengerHub.PublishAsync (new ConfigurationChangedMessage(viewAffected).ToMessage (this));

@@ -32,7 +32,7 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
             LoadFilters();
 
             _filtersList.DataSource = this;
-            _filtersList.Delegate = new FileListDelegate(this);
+            _filtersList.Delegate = new FileFiltersListDelegate(this);
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
         }
     }
 
-    public class FileListDelegate : NSTableViewDelegate
+    public class FileFiltersListDelegate : NSTableViewDelegate
     {
         #region fields
 
@@ -141,7 +141,7 @@ namespace FolderMonitor.Mac.Features.FileFilterSelector
 
         #endregion
 
-        public FileListDelegate(FileFiltersListController controller)
+        public FileFiltersListDelegate(FileFiltersListController controller)
         {
             _controller = controller;
         }

@@ -254,9 +254,9 @@ namespace FolderMonitor.Mac.Features.MainWindow
             // table shows, and the published change makes the UI reload and keep the moved rule
             // selected.
             var index = _configurationManager.Configuration.UploadRules.IndexOf(SelectedRule);
-            var prevSelectedRule = _configurationManager.Configuration.UploadRules[(int)(index + 1)];
-            _configurationManager.Configuration.UploadRules[(int)(index + 1)] = SelectedRule;
-            _configurationManager.Configuration.UploadRules[(int)index] = prevSelectedRule;
+            var nextRule = _configurationManager.Configuration.UploadRules[index + 1];
+            _configurationManager.Configuration.UploadRules[index + 1] = SelectedRule;
+            _configurationManager.Configuration.UploadRules[index] = nextRule;
             _messengerHub.PublishAsync(new ConfigurationChangedMessage(true).ToMessage(this));
         }
 
@@ -270,9 +270,9 @@ namespace FolderMonitor.Mac.Features.MainWindow
 
             // Swaps the selected rule with the one before it; the reasoning mirrors MoveRuleDown.
             var index = _configurationManager.Configuration.UploadRules.IndexOf(SelectedRule);
-            var prevSelectedRule = _configurationManager.Configuration.UploadRules[(int)(index - 1)];
-            _configurationManager.Configuration.UploadRules[(int)(index - 1)] = SelectedRule;
-            _configurationManager.Configuration.UploadRules[(int)index] = prevSelectedRule;
+            var previousRule = _configurationManager.Configuration.UploadRules[index - 1];
+            _configurationManager.Configuration.UploadRules[index - 1] = SelectedRule;
+            _configurationManager.Configuration.UploadRules[index] = previousRule;
             _messengerHub.PublishAsync(new ConfigurationChangedMessage(true).ToMessage(this));
         }
 
@@ -437,8 +437,8 @@ namespace FolderMonitor.Mac.Features.MainWindow
             if (msg.Content.TotalBytes.HasValue)
             {
                 UploadProgress.Indeterminate = false;
-                UploadProgress.MaxValue = (double)msg.Content.TotalBytes.Value;
-                UploadProgress.DoubleValue = (double)msg.Content.BytesTransferred;
+                UploadProgress.MaxValue = msg.Content.TotalBytes.Value;
+                UploadProgress.DoubleValue = msg.Content.BytesTransferred;
             }
             else
             {
@@ -581,8 +581,7 @@ namespace FolderMonitor.Mac.Features.MainWindow
         {
             // ElementAtOrDefault turns a SelectedRow of -1 (nothing selected) into a null
             // SelectedRule instead of throwing.
-            var currentlySelectedRule = dataSource.Rules.ElementAtOrDefault((int)RulesTable.SelectedRow);
-            SelectedRule = currentlySelectedRule;
+            SelectedRule = dataSource.Rules.ElementAtOrDefault((int)RulesTable.SelectedRow);
 
             // The table is not reloaded here: this runs from the selection callback, and a reload
             // with reselection would only feed selection back into itself.

@@ -50,9 +50,7 @@ namespace FolderMonitor.Mac.Features.NewFilesFoundNotification
         public bool ShowDialog()
         {
             var parent = Root.Container.Resolve<MainWindow.MainWindowController>();
-            var filesNotification = this;
-
-            var res = parent.Window.RunModal(filesNotification.Window);
+            var res = parent.Window.RunModal(Window);
 
             if (res == (int)NSModalResponse.Stop)
                 return true;

@@ -334,8 +334,7 @@ namespace FolderMonitor.Mac.Features.SyncStatus
 				}
 				// True when some rule's local folder lies strictly below this directory. The
 				// rule's folder itself does not count.
-				var matchingRule = Rules.FirstOrDefault(r => IsSubdirectory(Pathname, r.LocalFolder));
-				return matchingRule != null;
+				return Rules.FirstOrDefault(r => IsSubdirectory(Pathname, r.LocalFolder)) != null;
 			} // getter
 		} // property IsRootParentDirectory
 

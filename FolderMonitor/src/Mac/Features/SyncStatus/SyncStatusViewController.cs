@@ -133,8 +133,8 @@ namespace FolderMonitor.Mac.Features.SyncStatus
 			// must not be null on entry.
 			do {
 				// Walk all the way up the tree until we reach an upload rule
-				var unknown = Rules.FirstOrDefault (r => IsSubdirectory (parentNode.Pathname, r.LocalFolder));
-				if (unknown != null) {
+				var ruleBelow = Rules.FirstOrDefault (r => IsSubdirectory (parentNode.Pathname, r.LocalFolder));
+				if (ruleBelow != null) {
 					break;
 				}
 

@@ -233,12 +233,12 @@ namespace FolderMonitor.Mac.Features.UploadRuleEditor
         [Action("SelectFiltersClick:")]
         private void SelectFiltersClick(NSObject sender)
         {
-            var fa = Root.Container.Resolve<FileFilterSelectorWindowController>(new NamedParameterOverloads() { {"preselected", FilterRepository.GetFiltersByIds(this.Rule.FileFilters) } });
-            var res = this.Window.RunModal(fa.Window);
+            var filterSelector = Root.Container.Resolve<FileFilterSelectorWindowController>(new NamedParameterOverloads() { {"preselected", FilterRepository.GetFiltersByIds(this.Rule.FileFilters) } });
+            var res = this.Window.RunModal(filterSelector.Window);
             if (res == (int)NSModalResponse.Stop)//Result == Ok
             {
                 this.Rule.FileFilters.Clear();
-                this.Rule.FileFilters.AddRange(fa.CheckedFilters );
+                this.Rule.FileFilters.AddRange(filterSelector.CheckedFilters );
                 _selectedFileFiltersController.SetFilters(FilterRepository.GetFiltersByIds(this.Rule.FileFilters));
             }
         }
@@ -254,12 +254,12 @@ namespace FolderMonitor.Mac.Features.UploadRuleEditor
             if (!await Root.Container.Resolve<IWebServiceClient>().Reconnect())
                 return;
 
-            var fa = Root.Container.Resolve<FentaVikTargetWindowController>();
-            var res = this.Window.RunModal(fa.Window);
+            var destinationChooser = Root.Container.Resolve<FentaVikTargetWindowController>();
+            var res = this.Window.RunModal(destinationChooser.Window);
             if (res == (int)NSModalResponse.Stop)//Result == ok
             {
                 WillChangeValue("laDestination");
-                this.Rule.DestinationLAFolder = fa.LAFolderInfo;
+                this.Rule.DestinationLAFolder = destinationChooser.LAFolderInfo;
                 DidChangeValue("laDestination");
             }
         }
@@ -267,16 +267,16 @@ namespace FolderMonitor.Mac.Features.UploadRuleEditor
         [Action("SelectLocalFolderClick:")]
         private void SelectLocalFolderClick(NSObject sender)
         {
-            var sd = NSOpenPanel.OpenPanel;
-            sd.CanChooseFiles = false;
-            sd.CanChooseDirectories = true;
-            sd.AllowsMultipleSelection = false;
-            sd.CanCreateDirectories = true;
-            var res = sd.RunModal();
+            var openPanel = NSOpenPanel.OpenPanel;
+            openPanel.CanChooseFiles = false;
+            openPanel.CanChooseDirectories = true;
+            openPanel.AllowsMultipleSelection = false;
+            openPanel.CanCreateDirectories = true;
+            var res = openPanel.RunModal();
 
             if (res == (int)NSModalResponse.OK)//Result == Ok
             {
-                var url = sd.Url;
+                var url = openPanel.Url;
                 if (url != null)
                 {
                     // A folder that cannot be monitored sends the user back to the open panel
