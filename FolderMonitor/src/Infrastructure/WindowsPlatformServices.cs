@@ -116,8 +116,7 @@ namespace FolderMonitor.Infrastructure
         {
             get
             {
-                var appVersion = Assembly.GetExecutingAssembly().GetName().Version?.ToString();
-                return "FolderMonitor WIN v." + appVersion;
+                return "FolderMonitor WIN v." + Assembly.GetExecutingAssembly().GetName().Version?.ToString();
             }
         }
 

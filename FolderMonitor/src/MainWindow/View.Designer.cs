@@ -27,7 +27,7 @@ namespace FolderMonitor.MainWindow
 			this.openFolderMonitorToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.SettingsMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.SynchronizeMenu = new System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripSeparator();
+			this.TrayIconMenuSeparator = new System.Windows.Forms.ToolStripSeparator();
 			this.ConnectDisconnectMenu = new System.Windows.Forms.ToolStripMenuItem();
 			this.exitToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.Status = new System.Windows.Forms.StatusStrip();
@@ -46,7 +46,7 @@ namespace FolderMonitor.MainWindow
 			this.EditMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.DuplicateMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.DeleteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-			this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripSeparator();
+			this.RuleContextMenuSeparator = new System.Windows.Forms.ToolStripSeparator();
 			this.MoveUpMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.MoveDownMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.EnableDisableMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -95,7 +95,7 @@ namespace FolderMonitor.MainWindow
 			this.openFolderMonitorToolStripMenuItem,
 			this.SettingsMenu,
 			this.SynchronizeMenu,
-			this.toolStripMenuItem2,
+			this.TrayIconMenuSeparator,
 			this.ConnectDisconnectMenu,
 			this.exitToolStripMenuItem});
 			this.TrayIconMenu.Name = "TrayIconMenu";
@@ -126,10 +126,10 @@ namespace FolderMonitor.MainWindow
 			this.SynchronizeMenu.Text = "Synchronize";
 			this.SynchronizeMenu.Click += new System.EventHandler(this.Synchronize_Click);
 			// 
-			// toolStripMenuItem2
+			// TrayIconMenuSeparator
 			// 
-			this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-			this.toolStripMenuItem2.Size = new System.Drawing.Size(486, 6);
+			this.TrayIconMenuSeparator.Name = "TrayIconMenuSeparator";
+			this.TrayIconMenuSeparator.Size = new System.Drawing.Size(486, 6);
 			// 
 			// ConnectDisconnectMenu
 			// 
@@ -268,7 +268,7 @@ namespace FolderMonitor.MainWindow
 			this.EditMenuItem,
 			this.DuplicateMenuItem,
 			this.DeleteMenuItem,
-			this.toolStripMenuItem1,
+			this.RuleContextMenuSeparator,
 			this.MoveUpMenuItem,
 			this.MoveDownMenuItem,
 			this.EnableDisableMenuItem});
@@ -300,10 +300,10 @@ namespace FolderMonitor.MainWindow
 			this.DeleteMenuItem.Text = "Delete";
 			this.DeleteMenuItem.Click += new System.EventHandler(this.DeleteRule_Click);
 			// 
-			// toolStripMenuItem1
+			// RuleContextMenuSeparator
 			// 
-			this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-			this.toolStripMenuItem1.Size = new System.Drawing.Size(231, 6);
+			this.RuleContextMenuSeparator.Name = "RuleContextMenuSeparator";
+			this.RuleContextMenuSeparator.Size = new System.Drawing.Size(231, 6);
 			// 
 			// MoveUpMenuItem
 			// 
@@ -523,7 +523,7 @@ namespace FolderMonitor.MainWindow
 
 		private System.Windows.Forms.NotifyIcon TrayIcon;
 		private System.Windows.Forms.ContextMenuStrip TrayIconMenu;
-		private System.Windows.Forms.ToolStripSeparator toolStripMenuItem2;
+		private System.Windows.Forms.ToolStripSeparator TrayIconMenuSeparator;
 		private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem;
 		private System.Windows.Forms.StatusStrip Status;
 		private System.Windows.Forms.ListView Rules;
@@ -548,7 +548,7 @@ namespace FolderMonitor.MainWindow
 		private System.Windows.Forms.ToolStripMenuItem EditMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem DuplicateMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem DeleteMenuItem;
-		private System.Windows.Forms.ToolStripSeparator toolStripMenuItem1;
+		private System.Windows.Forms.ToolStripSeparator RuleContextMenuSeparator;
 		private System.Windows.Forms.ToolStripMenuItem MoveUpMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem MoveDownMenuItem;
 		private System.Windows.Forms.ToolStripMenuItem EnableDisableMenuItem;

@@ -76,8 +76,7 @@ namespace FolderMonitor.MainWindow
 				{
 					token.Dispose();
 				});
-				var uploadQueueManager = Root.Container.Resolve<IWebServiceClient>();
-				uploadQueueManager.CancelAll();
+				Root.Container.Resolve<IWebServiceClient>().CancelAll();
 				// Mono's NotifyIcon(IContainer) does not join the container, so components.Dispose()
 				// misses it; left to its finalizer it leaves the tray at shutdown and stalls Mono's exit.
 				TrayIcon.Dispose();
@@ -151,8 +150,7 @@ namespace FolderMonitor.MainWindow
 
 		private void OnFileUploadStatus(GenericTinyMessage<FileUploadStatusMessage> msg)
 		{
-			var uploadStatus = msg.Content.UploadStatus;
-			switch(uploadStatus)
+			switch(msg.Content.UploadStatus)
 			{
 				case UploadStatus.FileStarted:
 					// The label shows only the file name, and the tooltip carries the full path.
@@ -317,11 +315,11 @@ namespace FolderMonitor.MainWindow
 			// Kind of hacky, but if user manually changes selected tab, this function
 			// will run and disable currently-disabled buttons
 
-			Username.Text = _model.UName;
+			Username.Text = _model.UserName;
 			ServiceStatus.Text = _model.IsConnected ? "Connected" : "Disconnected";
 			ServiceStatus.Image = _model.IsConnected ? Resources.connect : Resources.disconnect;
 
-			Image connectDisconnectImage = ConnectDisconnectMenu.Image = ConnectDisconnect.Image = _model.IsConnected ? Resources.disconnect : Resources.connect;
+			ConnectDisconnectMenu.Image = ConnectDisconnect.Image = _model.IsConnected ? Resources.disconnect : Resources.connect;
 			ConnectDisconnect.Text = ConnectDisconnectMenu.Text = _model.IsConnected ? "Logout" : "Login";
 
 			if (!_model.IsConnected)
@@ -441,15 +439,15 @@ namespace FolderMonitor.MainWindow
 
 		private void ScaleListView(float dpiScale)
 		{
-			ImageList bars = new ImageList
+			ImageList scaledListImages = new ImageList
 			{
 				ImageSize = FormHelpers.ScaleSize(16, 16, dpiScale)
 			};
 			// These keys match those of the designer's ListImages, which this list replaces at the
 			// scaled size.
-			bars.Images.Add("control_pause.png", Resources.control_pause);
-			bars.Images.Add("control_play_blue.png", Resources.control_play_blue);
-			Rules.SmallImageList = bars;
+			scaledListImages.Images.Add("control_pause.png", Resources.control_pause);
+			scaledListImages.Images.Add("control_play_blue.png", Resources.control_play_blue);
+			Rules.SmallImageList = scaledListImages;
 		}
 
 		protected override void ScaleControl(SizeF factor, BoundsSpecified specified)

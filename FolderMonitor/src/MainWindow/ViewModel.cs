@@ -36,7 +36,7 @@ namespace FolderMonitor.MainWindow
 
 		public bool IsConnected { get; private set; }
 
-		public string UName { get; private set; } = "none";
+		public string UserName { get; private set; } = "none";
 
 		/// <summary>
 		/// The configuration's own list, read on every access because loading a user's settings
@@ -99,7 +99,7 @@ namespace FolderMonitor.MainWindow
 		private void UserLoggedIn(GenericTinyMessage<UserLoggedInMessage> msg)
 		{
 			IsConnected = true;
-			UName = msg.Content.UserInfo.FullName;
+			UserName = msg.Content.UserInfo.FullName;
 			LastUploadTime = null;
 			LastUploadedFileName = null;
 			View.InvokeUpdateUiState();
@@ -108,7 +108,7 @@ namespace FolderMonitor.MainWindow
 		private void UserLoggedOut(GenericTinyMessage<UserLoggedOutMessage> msg)
 		{
 			IsConnected = false;
-			UName = "none";
+			UserName = "none";
 			LastUploadTime = null;
 			LastUploadedFileName = null;
 			View.InvokeUpdateUiState();

@@ -59,9 +59,7 @@ namespace FolderMonitor.Features.SyncStatus
                     return Name;
                 }
 
-                var parentPathName = ParentNode.Pathname;
-
-                return parentPathName + System.IO.Path.DirectorySeparatorChar + Name;
+                return ParentNode.Pathname + System.IO.Path.DirectorySeparatorChar + Name;
             }
         }
 
@@ -90,15 +88,15 @@ namespace FolderMonitor.Features.SyncStatus
             {
                 // Draws the overlay at the top-left corner of a copy of the icon, leaving the
                 // source image untouched.
-                System.Drawing.Image MakeOverlayImage(System.Drawing.Image i, System.Drawing.Image m)
+                System.Drawing.Image MakeOverlayImage(System.Drawing.Image iconImage, System.Drawing.Image overlayImage)
                 {
-                    var fileBitmap = new Bitmap(i);
+                    var fileBitmap = new Bitmap(iconImage);
                     using (var graphics = Graphics.FromImage(fileBitmap))
                     {
-                        graphics.DrawImage(m, new Point(0, 0));
+                        graphics.DrawImage(overlayImage, new Point(0, 0));
                         graphics.Save();
                     }
-                    i.Dispose();
+                    iconImage.Dispose();
                     return fileBitmap;
                 }
 

@@ -39,7 +39,7 @@ namespace FolderMonitor.Features.SyncStatus
             this.DateModifiedColumn = new System.Windows.Forms.ColumnHeader();
             this.FileSizeColumn = new System.Windows.Forms.ColumnHeader();
             this.contextMenuStrip_files = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.showFileInExplorerToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.FilesImageList = new System.Windows.Forms.ImageList(this.components);
             this.contextMenuStrip_folders.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.SplitContainer)).BeginInit();
@@ -147,17 +147,17 @@ namespace FolderMonitor.Features.SyncStatus
             // contextMenuStrip_files
             // 
             this.contextMenuStrip_files.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.toolStripMenuItem1});
+            this.showFileInExplorerToolStripMenuItem});
             this.contextMenuStrip_files.Name = "contextMenuStrip";
             this.contextMenuStrip_files.Size = new System.Drawing.Size(162, 26);
             this.contextMenuStrip_files.Opening += new System.ComponentModel.CancelEventHandler(this.ContextMenuStrip_FilesOpening);
             // 
-            // toolStripMenuItem1
+            // showFileInExplorerToolStripMenuItem
             // 
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new System.Drawing.Size(161, 22);
-            this.toolStripMenuItem1.Text = "Show in Explorer";
-            this.toolStripMenuItem1.Click += new System.EventHandler(this.FileContextMenu_ShowInExplorer);
+            this.showFileInExplorerToolStripMenuItem.Name = "showFileInExplorerToolStripMenuItem";
+            this.showFileInExplorerToolStripMenuItem.Size = new System.Drawing.Size(161, 22);
+            this.showFileInExplorerToolStripMenuItem.Text = "Show in Explorer";
+            this.showFileInExplorerToolStripMenuItem.Click += new System.EventHandler(this.FileContextMenu_ShowInExplorer);
             // 
             // FilesImageList
             // 
@@ -197,6 +197,6 @@ namespace FolderMonitor.Features.SyncStatus
         private System.Windows.Forms.ContextMenuStrip contextMenuStrip_folders;
         private System.Windows.Forms.ToolStripMenuItem showInExplorerToolStripMenuItem;
         private System.Windows.Forms.ContextMenuStrip contextMenuStrip_files;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem showFileInExplorerToolStripMenuItem;
     }
 }

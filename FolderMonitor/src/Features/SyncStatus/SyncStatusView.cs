@@ -325,9 +325,7 @@ namespace FolderMonitor.Features.SyncStatus
 
             foreach (TreeNode childNode in directoryNode.Nodes)
             {
-                var syncStatus = childNode.SyncStatusNode().SyncStatus;
-
-                switch (syncStatus)
+                switch (childNode.SyncStatusNode().SyncStatus)
                 {
                     case SyncStatus.InProgress:
                     case SyncStatus.Pending:
@@ -338,11 +336,9 @@ namespace FolderMonitor.Features.SyncStatus
                 }
             }
 
-            foreach (var displayedNode in directoryNode.SyncStatusNode().LeafNodes)
+            foreach (var leafNode in directoryNode.SyncStatusNode().LeafNodes)
             {
-                var syncStatus = displayedNode.SyncStatus;
-
-                switch (syncStatus)
+                switch (leafNode.SyncStatus)
                 {
                     case SyncStatus.InProgress:
                     case SyncStatus.Pending:
@@ -562,10 +558,10 @@ namespace FolderMonitor.Features.SyncStatus
             if (node != null)
             {
                 var tag = node.SyncStatusNode();
-                var directoryNode = tag.NodeNamed(fileName);
+                var directLeaf = tag.NodeNamed(fileName);
 
-                if (directoryNode != null)
-                    tag.LeafNodes.Remove(directoryNode);
+                if (directLeaf != null)
+                    tag.LeafNodes.Remove(directLeaf);
             }
 
             // removes the no longer existing folders
@@ -761,23 +757,23 @@ namespace FolderMonitor.Features.SyncStatus
 
             if (node != null)
             {
-                var statusImageTooltip = System.IO.Path.GetFileName(msg.Content.FileName);
+                var fileName = System.IO.Path.GetFileName(msg.Content.FileName);
                 var tag = node.SyncStatusNode();
-                var directoryNode = tag.NodeNamed(statusImageTooltip);
+                var directLeaf = tag.NodeNamed(fileName);
 
-                if (directoryNode != null)
+                if (directLeaf != null)
                 {
                     // Any other UploadStatus leaves the status unchanged but still refreshes the
                     // row.
                     switch (msg.Content.UploadStatus)
                     {
                         case Engine.Models.Messages.UploadStatus.FileStarted:
-                            directoryNode.SyncStatus = SyncStatus.InProgress;
+                            directLeaf.SyncStatus = SyncStatus.InProgress;
                             RefreshParentNodes(node, DirectorySyncStatus(node));
 
                             break;
                         case Engine.Models.Messages.UploadStatus.FileFinishedSuccessfully:
-                            directoryNode.SyncStatus = SyncStatus.Uploaded;
+                            directLeaf.SyncStatus = SyncStatus.Uploaded;
                             RefreshParentNodes(node, DirectorySyncStatus(node));
 
                             break;
@@ -786,14 +782,14 @@ namespace FolderMonitor.Features.SyncStatus
                         // ancestor whose status changes. Other statuses leave tooltips as they
                         // were.
                         case Engine.Models.Messages.UploadStatus.FileFailed:
-                            directoryNode.SyncStatus = SyncStatus.Failed;
-                            directoryNode.StatusImageTooltip = msg.Content.Description;
+                            directLeaf.SyncStatus = SyncStatus.Failed;
+                            directLeaf.StatusImageTooltip = msg.Content.Description;
                             RefreshParentNodes(node, DirectorySyncStatus(node), msg.Content.Description);
 
                             break;
                     }
 
-                    RefreshDisplayedNode(directoryNode);
+                    RefreshDisplayedNode(directLeaf);
                 }
             }
         }

@@ -4,7 +4,7 @@ using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
 using Extensions = FolderMonitor.Engine.Infrastructure.Extensions;
 using Resource = FolderMonitor.Engine.Resource;
-using ShowMessageMessage = FolderMonitor.Engine.Models.Messages.ShowNotificationMessage;
+using ShowNotificationMessage = FolderMonitor.Engine.Models.Messages.ShowNotificationMessage;
 
 namespace FolderMonitor.Infrastructure.UI
 {
@@ -23,7 +23,7 @@ namespace FolderMonitor.Infrastructure.UI
         /// Blocks until the dialog closes. The "View all errors" link is added only when an error
         /// log could be created.
         /// </summary>
-        public ErrorMessageDialogResult Show(ShowMessageMessage msg)
+        public ErrorMessageDialogResult Show(ShowNotificationMessage msg)
         {
             _taskDialog = new TaskDialog();
             _taskDialog.Icon = TaskDialogStandardIcon.Error;

@@ -22,10 +22,10 @@ namespace FolderMonitor.Infrastructure.UI
         public FilterListViewItem (Filter filter)
         {
             Filter = filter;
-            RefreshViev();
+            RefreshView();
         }
 
-        private void RefreshViev()
+        private void RefreshView()
         {
             // Clearing SubItems also removes the item's own first sub-item, which setting Text
             // then recreates, so the definition text ends up in the second column.

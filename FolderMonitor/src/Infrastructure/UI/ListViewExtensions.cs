@@ -73,7 +73,7 @@ namespace FolderMonitor.Infrastructure.UI
         {
             // Packs two 16-bit values into one: the low part is cut to 16 bits, and the high part
             // is shifted left by 16. For example, MakeLong(75, 60) gives 0x003C004B.
-            return (int)((ushort)lowPart) | (int)((int)highPart << 16);
+            return (ushort)lowPart | (highPart << 16);
         }
 
         /// <summary>

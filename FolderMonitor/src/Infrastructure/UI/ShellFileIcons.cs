@@ -39,16 +39,16 @@ namespace FolderMonitor.Infrastructure.UI
         /// Returns an icon representation of the path specified by the first parameter into an 
         /// Icon object
         /// </summary>
-        /// <param name="extension">the path to an existing file or folder to extract the icon for.  
+        /// <param name="path">the path to an existing file or folder to extract the icon for.  
         /// You can also provide extensions like ".doc", ".pdf", etc.</param>
         /// <param name="iconSize">LARGE or SMALL</param>
         /// <returns>Icon representing the WIN32 icon for the path</returns>
-        public static Icon GetIconForPath(string extension, Shell32.SHGFI iconSize)
+        public static Icon GetIconForPath(string path, Shell32.SHGFI iconSize)
         {
             Shell32.SHFILEINFO shinfo = new Shell32.SHFILEINFO();
             // Without USEFILEATTRIBUTES the shell reads the actual file, so the path must exist.
             // If it does not, hIcon is zero and Icon.FromHandle throws.
-            Shell32.SHGetFileInfo(extension, 0, ref shinfo,
+            Shell32.SHGetFileInfo(path, 0, ref shinfo,
                 (uint)Marshal.SizeOf(shinfo), 
                 Shell32.SHGFI.SHGFI_ICON | iconSize);
 
@@ -97,16 +97,16 @@ namespace FolderMonitor.Infrastructure.UI
         /// Icon associated with the path from the tagpaths SHELL32.DLL
         /// used by Windows.
         /// </summary>
-        /// <param name="extension">the path to an existing file or folder to extract the icon for.  
+        /// <param name="path">the path to an existing file or folder to extract the icon for.  
         /// You can also provide extensions like ".doc", ".pdf", etc.</param>
         /// <param name="iconSize">LARGE (O), SMALL (1), Extra Large (2), System Small (3), or
         /// Jumbo (4)</param>
         /// <returns>Icon representing the given path, if available</returns>
-        public static Icon GetHighResolutionIconForPath(string extension, IconSize iconSize)
+        public static Icon GetHighResolutionIconForPath(string path, IconSize iconSize)
         {
             // The numeric value of IconSize is passed straight through as the size index, so the
             // enum values must keep their order from 0 to 4.
-            IntPtr unmanagedIcon = Shell32.GetIcon(Shell32.GetIconIndexForPath(extension), (int)iconSize);
+            IntPtr unmanagedIcon = Shell32.GetIcon(Shell32.GetIconIndexForPath(path), (int)iconSize);
 
             // Mod to copy the icon and free the original resource...
             var newIcon = (Icon)Icon.FromHandle(unmanagedIcon).Clone();

@@ -54,13 +54,13 @@ namespace FolderMonitor.Infrastructure.UI
             {
                 // Invariant culture keeps the number free of user-locale formatting. For example,
                 // 50 with daily pages shows as "50, daily pages".
-                var test = UploadRule.PageMaxEntries.ToString(CultureInfo.InvariantCulture);
+                var text = UploadRule.PageMaxEntries.ToString(CultureInfo.InvariantCulture);
                 if (UploadRule.UseDailyPages)
                 {
-                    test += ", daily pages";
+                    text += ", daily pages";
                 }
 
-                return test;
+                return text;
             }
         }
 
