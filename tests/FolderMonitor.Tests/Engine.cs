@@ -62,6 +62,8 @@ namespace FolderMonitor.Tests
         {
             // No input method: with one, Mono's X11 driver now and then crashed in XFilterEvent here.
             Environment.SetEnvironmentVariable("MONO_WINFORMS_XIM_STYLE", "disabled");
+            // A local: read through the type, the field would make the thread wait for this static
+            // constructor, which waits for the thread.
             var uiWork = UiWork;
             new Thread(() =>
             {
@@ -72,15 +74,7 @@ namespace FolderMonitor.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Root, "config")).FullName);
             LoggersConfiguration.Prepare(new[] { "debug" });
             var container = FolderMonitor.Engine.Infrastructure.Root.Container;
-            // The program's ComponentsRegistry once this project references the program; until then its engine part.
-            var registry = Type.GetType("FolderMonitor.Infrastructure.ComponentsRegistry, FolderMonitor");
-            if (registry != null)
-                registry.GetMethod("Initialize").Invoke(null, new object[] { container });
-            else
-            {
-                CommonRegistry.RegisterBasics(container);
-                container.Register<IWebServiceClient, WebServiceClient>().AsSingleton();
-            }
+            FolderMonitor.Infrastructure.ComponentsRegistry.Initialize(container);
             container.Register<IPlatformServices, TestPlatformServices>().AsSingleton();
             container.Resolve<IMessageLogger>();
             container.Resolve<IMonitorEngine>();

@@ -5,7 +5,7 @@ using FolderMonitor.Engine.Infrastructure;
 namespace FolderMonitor.Tests
 {
     /// <summary>
-    /// The tests' IPlatformServices until the program's WindowsPlatformServices builds: the same
+    /// The tests' IPlatformServices in place of the program's WindowsPlatformServices: the same
     /// access key, password and hidden-file rule; actions run inline on the calling thread, every
     /// folder can be monitored, and auto-start is a flag.
     /// </summary>
