@@ -23,8 +23,8 @@ namespace FolderMonitor.Engine.Infrastructure.Cfg
             logfile.Layout = @"${longdate} | ${level:uppercase=true} | ${logger} | ${message}${onexception:inner=${newline}${exception:format=tostring}${newline}}";
             // 5242880 bytes = 5 * 1024 * 1024, so the log is archived once it passes 5 MB.
             logfile.ArchiveAboveSize = 5242880;
-            var rule1 = new LoggingRule(@"*", debugMode ? LogLevel.Trace : LogLevel.Info, logfile);
-            config.LoggingRules.Add(rule1);
+            var logfileRule = new LoggingRule(@"*", debugMode ? LogLevel.Trace : LogLevel.Info, logfile);
+            config.LoggingRules.Add(logfileRule);
             LogManager.Configuration = config;
         }
     }
