@@ -295,25 +295,6 @@ namespace FolderMonitor.Features.SyncStatus
         }
 
         /// <summary>
-        /// Checks whether the given sub path is a direct sub path to the specified path
-        /// </summary>
-        private bool IsSubdirectory(string parent, string sub)
-        {
-            // Append a trailing backslash to make the directories effectively infinite.
-            parent = parent + System.IO.Path.DirectorySeparatorChar;
-            // Any depth counts. For parent C:\Data, C:\Data\x\y gives true, C:\Data2 gives false
-            // because of the appended separator, and C:\Data itself gives false.
-            sub = sub + System.IO.Path.DirectorySeparatorChar;
-
-            // Self-closed check.
-            if (string.Equals(parent, sub, StringComparison.CurrentCultureIgnoreCase)) return false;
-
-            // Both of them are now both terminated with directory separators, so
-            // a StartsWith test is enough to see if it's a subdirectory.
-            return sub.StartsWith(parent, StringComparison.CurrentCultureIgnoreCase);
-        }
-
-        /// <summary>
         /// Retrieves the status code of the given directory, by checking the statuses of the directorie's child nodes
         /// </summary>
         private SyncStatus DirectorySyncStatus(TreeNode directoryNode)
@@ -368,7 +349,7 @@ namespace FolderMonitor.Features.SyncStatus
 
                 // stops the refresh if the parent path corresponds to the upload rules paths (i.e. no propagation across the upload
                 // rules paths)
-                if (Rules.FirstOrDefault(r => IsSubdirectory(syncStatusNode.Pathname, r.LocalFolder)) != null)
+                if (syncStatusNode.IsRootParentDirectory)
                     break;
 
                 // stops the refresh if the parent node's sync status is already as expected
