@@ -30,9 +30,11 @@ namespace FolderMonitor.Tests
                     view.Show();
                     var tree = (TreeView)view.Controls.Find("Folders", true)[0];
                     var ok = view.Controls.Find("Ok", true)[0];
+                    // Checked before the notebooks arrive: Mono's tree selects its first node when
+                    // it gets the focus, and a notebook can be chosen.
+                    Assert.False(ok.Enabled);
 
                     var notebook = loop.Child(tree.Nodes, "Alice's Lab Notebook");
-                    Assert.False(ok.Enabled);
                     notebook.Expand();
                     var experiments = loop.Child(notebook.Nodes, "Experiments");
                     experiments.Expand();
